@@ -1,0 +1,162 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using poUtils;
+
+// LEAD imports
+using LEAD.Drawing;
+using LEAD.Drawing.Imaging.ImageProcessing;
+
+namespace poFrames
+{
+    public class FrameProcessing
+    {
+        poUtils.poErrLog m_poErrLog = new poUtils.poErrLog();
+        public FrameProcessing()
+        {
+        }
+
+        /// <summary>
+        /// Builds a three-stop gradient: main colour, then highlight, then main colour.
+        /// "InnerBevel" places the highlight at 15% of the span, and any other style places it at
+        /// 75%.
+        /// </summary>
+        private void getGradientColorsAndPositions(string strBevelType, System.Drawing.Color FrameColor, System.Drawing.Color FrameHighlightColor, ref System.Drawing.Color[] colors, ref float[] fPositions)
+        {
+            string strMethod = "FrameProcessing!getGradientColorsAndPositions";
+            try
+            {
+
+                int NumberColors;
+                NumberColors = 3;			// Default to 3 colors.
+                colors = new Color[NumberColors];
+                fPositions = new float[NumberColors];
+                System.Drawing.Color FrameInteriorColor;
+
+                FrameInteriorColor = FrameHighlightColor;
+                colors[0] = FrameColor;
+                colors[1] = FrameInteriorColor;
+                colors[2] = FrameColor;
+
+                fPositions[0] = (float)0.0;
+                if (strBevelType == "InnerBevel")
+                {
+                    fPositions[1] = (float)0.15;
+                }
+                else
+                {
+                    fPositions[1] = (float)0.75;
+                }
+                fPositions[2] = (float)1.0;
+            }
+                
+            catch (Exception ex)
+            {
+                m_poErrLog.logError(strMethod,ex);
+            }
+        }
+        
+        /// <summary>
+        /// Each channel is raised to at least 220, which keeps the highlight light. For example,
+        /// (100, 230, 50) becomes (220, 230, 220).
+        /// </summary>
+        private System.Drawing.Color getFrameHightlightColor(System.Drawing.Color FrameColor)
+        {
+            System.Drawing.Color HighlightColor;
+            byte r;
+            byte g;
+            byte b;
+            r = 220;
+            g = 220;
+            b = 220;
+            if (r < FrameColor.R)
+            {
+                r = FrameColor.R;
+            }
+            if (g < FrameColor.G)
+            {
+                g = FrameColor.G;
+            }
+            if (b < FrameColor.B)
+            {
+                b = FrameColor.B;
+            }
+
+            HighlightColor = System.Drawing.Color.FromArgb((int)r, (int)g, (int)b);
+            return HighlightColor;
+        }
+        /// <summary>
+        /// Scales the image so it covers the target area, then crops it centred to exactly
+        /// intNewWidth by intNewHeight. A null image or any failure returns null.
+        /// </summary>
+        public System.Drawing.Image resizeImage(System.Drawing.Image image, int intNewWidth, int intNewHeight)
+        {
+            string strMethod = "FrameProcessing!resizeImage";
+            try
+            {
+                if (image == null)
+                {
+                    return null;
+                }
+                int iBottom;    //Maximum dimension of the new image
+                int iRight;     //Maximum dimension of the new image
+
+                double imageRatio = (double)image.Height / (double)image.Width;
+                double resizeRatio = (double)intNewHeight / (double)intNewWidth;
+
+
+                // A ratio above the target's means the image is relatively taller, so the width is
+                // matched and the height overflows. Otherwise the height is matched and the width
+                // overflows. For example, a 400x300 image (ratio 0.75) fitted to 200x200 (ratio 1)
+                // becomes 266x200.
+                if (imageRatio > resizeRatio)
+                {
+                    iRight = intNewWidth;
+                    iBottom = (int)(intNewWidth * imageRatio);
+                }
+                else
+                {
+                    iBottom = intNewHeight;
+                    iRight = (int)(intNewHeight / imageRatio);
+                }
+
+                //Resize and trim off portions of the image that don't fit the image area
+
+                int nXOrigin = (iRight - intNewWidth) / 2;
+                // The overflow is split evenly between the two sides. In the 266x200 example the
+                // crop starts at x = 33, y = 0.
+                int nYOrigin = (iBottom - intNewHeight) / 2;
+
+                //Create a LEADTOOLS image from a .NET Frameworks image
+                LEAD.Drawing.Image oLeadImage = LEAD.Drawing.Image.FromImage(image);
+
+                Rectangle oRect = new Rectangle(nXOrigin, nYOrigin, intNewWidth, intNewHeight);
+                Size oSize = new Size(iRight, iBottom);
+                ImageProcessing.ResizeConstants oResize;
+                oResize = ImageProcessing.ResizeConstants.OpaqueUsePaletteColor;
+
+                ImageProcessing oProcessing = new ImageProcessing();
+                // The size must be applied before the trim, because the trim rectangle is in
+                // scaled coordinates.
+                oProcessing.Size(oLeadImage, oSize, oResize);
+                oProcessing.Trim(oLeadImage, oRect);
+                oProcessing.Flip(oLeadImage);
+
+                System.Drawing.Image imageResize = oLeadImage.ToImage();
+                // The LEADTOOLS image is released once converted, and only the System.Drawing
+                // image is returned.
+                oLeadImage.Dispose();
+                return imageResize;
+            }
+            catch (Exception ex)
+            {
+                m_poErrLog.logError(strMethod,ex);
+                return null;
+            }
+            
+        }
+
+        
+    }
+}
