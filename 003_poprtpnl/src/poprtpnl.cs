@@ -876,7 +876,8 @@ namespace poprtpnl
             try
             {
                 // The editor works on a clone, so cancelling leaves leadimageCurrent unchanged. On
-                // OK the clone replaces the current image.
+                // OK the editor's current image (which Undo, crop and the dialogs may have replaced)
+                // becomes the panel's image.
                 LEAD.Drawing.Image imgTemp = (LEAD.Drawing.Image)this.leadimageCurrent.Clone();
                 poeditor popic = new poeditor(imgTemp);
                 // The edit settings object is shared, not copied, so the editor's changes to it
@@ -889,7 +890,7 @@ namespace poprtpnl
                     {
                         this.leadimageCurrent.Dispose();
                     }
-                    this.leadimageCurrent = imgTemp;
+                    this.leadimageCurrent = popic.m_CurrentImage;
                     if (pbxMain.LEADImage != null)
                     {
                         this.pbxMain.LEADImage.Dispose();
