@@ -87,6 +87,65 @@ namespace poFrames
             return HighlightColor;
         }
         /// <summary>
+        /// Draws an intWidth by intHeight image: four mitred sides, intFrameWidth wide, each a
+        /// gradient from the outer edge to the inner edge, and inside them the background fitted
+        /// through resizeImage, or white when there is none. Returns null on error.
+        /// </summary>
+        public System.Drawing.Image getBevelFrameImage(int intWidth, int intHeight, int intFrameWidth, System.Drawing.Color FrameColor, System.Drawing.Color FrameHighlightColor, string strBevelType, System.Drawing.Image BackgroundImage)
+        {
+            string strMethod = "FrameProcessing!getBevelFrameImage";
+            try
+            {
+                int w = intWidth;
+                int h = intHeight;
+                int fw = intFrameWidth;
+                System.Drawing.Bitmap bmpFrame = new System.Drawing.Bitmap(w, h);
+                Graphics g = Graphics.FromImage(bmpFrame);
+                g.Clear(System.Drawing.Color.White);
+
+                System.Drawing.Image imageInside = resizeImage(BackgroundImage, w - 2 * fw, h - 2 * fw);
+                if (imageInside != null)
+                {
+                    g.DrawImage(imageInside, new Rectangle(fw, fw, w - 2 * fw, h - 2 * fw));
+                    imageInside.Dispose();
+                }
+
+                System.Drawing.Color[] colors = null;
+                float[] fPositions = null;
+                getGradientColorsAndPositions(strBevelType, FrameColor, getFrameHightlightColor(FrameHighlightColor), ref colors, ref fPositions);
+                ColorBlend blend = new ColorBlend();
+                blend.Colors = colors;
+                blend.Positions = fPositions;
+
+                // Each side: its trapezoid, and the gradient's start (outer edge) and end (inner edge).
+                Point[][] sides = new Point[][] {
+                    new Point[] { new Point(0, 0), new Point(w, 0), new Point(w - fw, fw), new Point(fw, fw) },
+                    new Point[] { new Point(0, h), new Point(w, h), new Point(w - fw, h - fw), new Point(fw, h - fw) },
+                    new Point[] { new Point(0, 0), new Point(fw, fw), new Point(fw, h - fw), new Point(0, h) },
+                    new Point[] { new Point(w, 0), new Point(w - fw, fw), new Point(w - fw, h - fw), new Point(w, h) } };
+                Point[][] ends = new Point[][] {
+                    new Point[] { new Point(0, 0), new Point(0, fw) },
+                    new Point[] { new Point(0, h), new Point(0, h - fw) },
+                    new Point[] { new Point(0, 0), new Point(fw, 0) },
+                    new Point[] { new Point(w, 0), new Point(w - fw, 0) } };
+                for (int i = 0; i < 4 && fw > 0; i++)
+                {
+                    LinearGradientBrush brush = new LinearGradientBrush(ends[i][0], ends[i][1], FrameColor, FrameColor);
+                    brush.InterpolationColors = blend;
+                    brush.WrapMode = WrapMode.TileFlipXY;
+                    g.FillPolygon(brush, sides[i]);
+                    brush.Dispose();
+                }
+                g.Dispose();
+                return bmpFrame;
+            }
+            catch (Exception ex)
+            {
+                m_poErrLog.logError(strMethod, ex);
+                return null;
+            }
+        }
+        /// <summary>
         /// Scales the image so it covers the target area, then crops it centred to exactly
         /// intNewWidth by intNewHeight. A null image or any failure returns null.
         /// </summary>
