@@ -4,6 +4,7 @@ using System.Drawing.Drawing2D;
 using LEAD.Drawing.Imaging.ImageProcessing;
 using poUtils;
 using LEAD.Drawing;
+using Bitmap = System.Drawing.Bitmap;
 
 namespace poPanelEffects
 {

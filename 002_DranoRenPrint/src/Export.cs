@@ -182,7 +182,7 @@ namespace DranoRenPrint
             this.btnBrowse.ButtonImageDisabled = null;
             this.btnBrowse.ButtonMouseStatus = poUtils.enmButtonMouseStatus.Normal;
             this.btnBrowse.ButtonText = "Browse";
-            this.btnBrowse.ButtonType = poUtils.enmButtonType.Standard;
+            this.btnBrowse.ButtonType = poUtils.enmButtonType.Text;
             this.btnBrowse.Cursor = System.Windows.Forms.Cursors.Hand;
             this.btnBrowse.DefaultHighlight = false;
             this.btnBrowse.Disabled = false;
@@ -210,7 +210,7 @@ namespace DranoRenPrint
             this.btnCancel.ButtonImageDisabled = null;
             this.btnCancel.ButtonMouseStatus = poUtils.enmButtonMouseStatus.Normal;
             this.btnCancel.ButtonText = "Cancel";
-            this.btnCancel.ButtonType = poUtils.enmButtonType.Standard;
+            this.btnCancel.ButtonType = poUtils.enmButtonType.Text;
             this.btnCancel.Cursor = System.Windows.Forms.Cursors.Hand;
             this.btnCancel.DefaultHighlight = false;
             this.btnCancel.Disabled = false;
@@ -229,7 +229,7 @@ namespace DranoRenPrint
             this.btnOK.ButtonImageDisabled = null;
             this.btnOK.ButtonMouseStatus = poUtils.enmButtonMouseStatus.Normal;
             this.btnOK.ButtonText = "OK";
-            this.btnOK.ButtonType = poUtils.enmButtonType.Standard;
+            this.btnOK.ButtonType = poUtils.enmButtonType.Text;
             this.btnOK.Cursor = System.Windows.Forms.Cursors.Hand;
             this.btnOK.DefaultHighlight = false;
             this.btnOK.Disabled = false;

@@ -196,9 +196,9 @@ namespace DranoRenPrint
 			this.btnOK.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("btnOK.BackgroundImage")));
 			this.btnOK.ButtonImage = null;
 			this.btnOK.ButtonImageDisabled = null;
-			this.btnOK.ButtonMouseStatus = poUtils.enmButtonMouseStatus.Leave;
+			this.btnOK.ButtonMouseStatus = poUtils.enmButtonMouseStatus.Normal;
 			this.btnOK.ButtonText = "OK";
-			this.btnOK.ButtonType = poUtils.enmButtonType.ButtonWithText;
+			this.btnOK.ButtonType = poUtils.enmButtonType.Text;
 			this.btnOK.Cursor = System.Windows.Forms.Cursors.Hand;
 			this.btnOK.DefaultHighlight = true;
 			this.btnOK.Disabled = false;
@@ -214,9 +214,9 @@ namespace DranoRenPrint
 			this.btnCancel.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("btnCancel.BackgroundImage")));
 			this.btnCancel.ButtonImage = null;
 			this.btnCancel.ButtonImageDisabled = null;
-			this.btnCancel.ButtonMouseStatus = poUtils.enmButtonMouseStatus.Leave;
+			this.btnCancel.ButtonMouseStatus = poUtils.enmButtonMouseStatus.Normal;
 			this.btnCancel.ButtonText = "Cancel";
-			this.btnCancel.ButtonType = poUtils.enmButtonType.ButtonWithText;
+			this.btnCancel.ButtonType = poUtils.enmButtonType.Text;
 			this.btnCancel.Cursor = System.Windows.Forms.Cursors.Hand;
 			this.btnCancel.DefaultHighlight = false;
 			this.btnCancel.Disabled = false;

@@ -417,7 +417,7 @@ namespace poprtpnl
 			this.btnOK.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("btnOK.BackgroundImage")));
 			this.btnOK.ButtonImage = null;
 			this.btnOK.ButtonImageDisabled = null;
-			this.btnOK.ButtonMouseStatus = poUtils.enmButtonMouseStatus.MouseOff;
+			this.btnOK.ButtonMouseStatus = poUtils.enmButtonMouseStatus.Normal;
 			this.btnOK.ButtonText = "OK";
 			this.btnOK.ButtonType = poUtils.enmButtonType.Text;
 			this.btnOK.Cursor = System.Windows.Forms.Cursors.Hand;
@@ -435,7 +435,7 @@ namespace poprtpnl
 			this.btnCancel.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("btnCancel.BackgroundImage")));
 			this.btnCancel.ButtonImage = null;
 			this.btnCancel.ButtonImageDisabled = null;
-			this.btnCancel.ButtonMouseStatus = poUtils.enmButtonMouseStatus.MouseOff;
+			this.btnCancel.ButtonMouseStatus = poUtils.enmButtonMouseStatus.Normal;
 			this.btnCancel.ButtonText = "Cancel";
 			this.btnCancel.ButtonType = poUtils.enmButtonType.Text;
 			this.btnCancel.Cursor = System.Windows.Forms.Cursors.Hand;

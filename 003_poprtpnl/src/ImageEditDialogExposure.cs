@@ -204,9 +204,9 @@ namespace poprtpnl
 			// 
 			this.btnOK.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("btnOK.BackgroundImage")));
 			this.btnOK.ButtonImage = null;
-			this.btnOK.ButtonMouseStatus = poUtils.enmButtonMouseStatus.MouseOut;
+			this.btnOK.ButtonMouseStatus = poUtils.enmButtonMouseStatus.Normal;
 			this.btnOK.ButtonText = "OK";
-			this.btnOK.ButtonType = poUtils.enmButtonType.TextOnly;
+			this.btnOK.ButtonType = poUtils.enmButtonType.Text;
 			this.btnOK.Cursor = System.Windows.Forms.Cursors.Hand;
 			this.btnOK.DefaultHighlight = false;
 			this.btnOK.Disabled = false;
@@ -221,9 +221,9 @@ namespace poprtpnl
 			// 
 			this.btnCancel.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("btnCancel.BackgroundImage")));
 			this.btnCancel.ButtonImage = null;
-			this.btnCancel.ButtonMouseStatus = poUtils.enmButtonMouseStatus.MouseOut;
+			this.btnCancel.ButtonMouseStatus = poUtils.enmButtonMouseStatus.Normal;
 			this.btnCancel.ButtonText = "Cancel";
-			this.btnCancel.ButtonType = poUtils.enmButtonType.TextOnly;
+			this.btnCancel.ButtonType = poUtils.enmButtonType.Text;
 			this.btnCancel.Cursor = System.Windows.Forms.Cursors.Hand;
 			this.btnCancel.DefaultHighlight = false;
 			this.btnCancel.Disabled = false;

@@ -232,9 +232,9 @@ namespace poprtpnl
 			this.btnOK.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("btnOK.BackgroundImage")));
 			this.btnOK.ButtonImage = null;
 			this.btnOK.ButtonImageDisabled = null;
-			this.btnOK.ButtonMouseStatus = poUtils.enmButtonMouseStatus.MouseLeave;
+			this.btnOK.ButtonMouseStatus = poUtils.enmButtonMouseStatus.Normal;
 			this.btnOK.ButtonText = "OK";
-			this.btnOK.ButtonType = poUtils.enmButtonType.PushButton;
+			this.btnOK.ButtonType = poUtils.enmButtonType.Text;
 			this.btnOK.Cursor = System.Windows.Forms.Cursors.Hand;
 			this.btnOK.DefaultHighlight = false;
 			this.btnOK.Disabled = false;
@@ -250,9 +250,9 @@ namespace poprtpnl
 			this.btnCancel.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("btnCancel.BackgroundImage")));
 			this.btnCancel.ButtonImage = null;
 			this.btnCancel.ButtonImageDisabled = null;
-			this.btnCancel.ButtonMouseStatus = poUtils.enmButtonMouseStatus.MouseLeave;
+			this.btnCancel.ButtonMouseStatus = poUtils.enmButtonMouseStatus.Normal;
 			this.btnCancel.ButtonText = "Cancel";
-			this.btnCancel.ButtonType = poUtils.enmButtonType.PushButton;
+			this.btnCancel.ButtonType = poUtils.enmButtonType.Text;
 			this.btnCancel.Cursor = System.Windows.Forms.Cursors.Hand;
 			this.btnCancel.DefaultHighlight = false;
 			this.btnCancel.Disabled = false;

@@ -239,9 +239,9 @@ namespace poprtpnl
 			// 
 			this.btnOK.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("btnOK.BackgroundImage")));
 			this.btnOK.ButtonImage = null;
-			this.btnOK.ButtonMouseStatus = poUtils.enmButtonMouseStatus.None;
+			this.btnOK.ButtonMouseStatus = poUtils.enmButtonMouseStatus.Normal;
 			this.btnOK.ButtonText = "OK";
-			this.btnOK.ButtonType = poUtils.enmButtonType.ButtonWithText;
+			this.btnOK.ButtonType = poUtils.enmButtonType.Text;
 			this.btnOK.Cursor = System.Windows.Forms.Cursors.Hand;
 			this.btnOK.DefaultHighlight = false;
 			this.btnOK.Disabled = false;
@@ -256,9 +256,9 @@ namespace poprtpnl
 			// 
 			this.btnCancel.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("btnCancel.BackgroundImage")));
 			this.btnCancel.ButtonImage = null;
-			this.btnCancel.ButtonMouseStatus = poUtils.enmButtonMouseStatus.None;
+			this.btnCancel.ButtonMouseStatus = poUtils.enmButtonMouseStatus.Normal;
 			this.btnCancel.ButtonText = "Cancel";
-			this.btnCancel.ButtonType = poUtils.enmButtonType.ButtonWithText;
+			this.btnCancel.ButtonType = poUtils.enmButtonType.Text;
 			this.btnCancel.Cursor = System.Windows.Forms.Cursors.Hand;
 			this.btnCancel.DefaultHighlight = false;
 			this.btnCancel.Disabled = false;

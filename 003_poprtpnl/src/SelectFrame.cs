@@ -139,9 +139,9 @@ namespace poprtpnl
             this.btnNext.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("btnNext.BackgroundImage")));
             this.btnNext.ButtonImage = ((System.Drawing.Image)(resources.GetObject("btnNext.ButtonImage")));
             this.btnNext.ButtonImageDisabled = ((System.Drawing.Image)(resources.GetObject("btnNext.ButtonImageDisabled")));
-            this.btnNext.ButtonMouseStatus = poUtils.enmButtonMouseStatus.mouseNone;
+            this.btnNext.ButtonMouseStatus = poUtils.enmButtonMouseStatus.Normal;
             this.btnNext.ButtonText = "";
-            this.btnNext.ButtonType = poUtils.enmButtonType.YellowArrowRight;
+            this.btnNext.ButtonType = poUtils.enmButtonType.Picture;
             this.btnNext.Cursor = System.Windows.Forms.Cursors.Hand;
             this.btnNext.DefaultHighlight = false;
             this.btnNext.Disabled = false;
@@ -157,9 +157,9 @@ namespace poprtpnl
             this.btnPrevious.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("btnPrevious.BackgroundImage")));
             this.btnPrevious.ButtonImage = ((System.Drawing.Image)(resources.GetObject("btnPrevious.ButtonImage")));
             this.btnPrevious.ButtonImageDisabled = ((System.Drawing.Image)(resources.GetObject("btnPrevious.ButtonImageDisabled")));
-            this.btnPrevious.ButtonMouseStatus = poUtils.enmButtonMouseStatus.mouseNone;
+            this.btnPrevious.ButtonMouseStatus = poUtils.enmButtonMouseStatus.Normal;
             this.btnPrevious.ButtonText = "";
-            this.btnPrevious.ButtonType = poUtils.enmButtonType.YellowArrowRight;
+            this.btnPrevious.ButtonType = poUtils.enmButtonType.Picture;
             this.btnPrevious.Cursor = System.Windows.Forms.Cursors.Hand;
             this.btnPrevious.DefaultHighlight = false;
             this.btnPrevious.Disabled = false;
@@ -184,9 +184,9 @@ namespace poprtpnl
             this.btnOK.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("btnOK.BackgroundImage")));
             this.btnOK.ButtonImage = null;
             this.btnOK.ButtonImageDisabled = null;
-            this.btnOK.ButtonMouseStatus = poUtils.enmButtonMouseStatus.mouseNone;
+            this.btnOK.ButtonMouseStatus = poUtils.enmButtonMouseStatus.Normal;
             this.btnOK.ButtonText = "OK";
-            this.btnOK.ButtonType = poUtils.enmButtonType.MediumDark;
+            this.btnOK.ButtonType = poUtils.enmButtonType.Text;
             this.btnOK.Cursor = System.Windows.Forms.Cursors.Hand;
             this.btnOK.DefaultHighlight = true;
             this.btnOK.Disabled = false;
@@ -202,9 +202,9 @@ namespace poprtpnl
             this.btnCancel.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("btnCancel.BackgroundImage")));
             this.btnCancel.ButtonImage = null;
             this.btnCancel.ButtonImageDisabled = null;
-            this.btnCancel.ButtonMouseStatus = poUtils.enmButtonMouseStatus.mouseNone;
+            this.btnCancel.ButtonMouseStatus = poUtils.enmButtonMouseStatus.Normal;
             this.btnCancel.ButtonText = "Cancel";
-            this.btnCancel.ButtonType = poUtils.enmButtonType.MediumDark;
+            this.btnCancel.ButtonType = poUtils.enmButtonType.Text;
             this.btnCancel.Cursor = System.Windows.Forms.Cursors.Hand;
             this.btnCancel.DefaultHighlight = false;
             this.btnCancel.Disabled = false;

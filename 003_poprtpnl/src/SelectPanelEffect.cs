@@ -4,6 +4,8 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Resources;
 using LEAD.Drawing;
+using Image = System.Drawing.Image;
+using Bitmap = System.Drawing.Bitmap;
 
 
 namespace poprtpnl
@@ -161,9 +163,9 @@ namespace poprtpnl
             this.btnNext.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("btnNext.BackgroundImage")));
             this.btnNext.ButtonImage = ((System.Drawing.Image)(resources.GetObject("btnNext.ButtonImage")));
             this.btnNext.ButtonImageDisabled = ((System.Drawing.Image)(resources.GetObject("btnNext.ButtonImageDisabled")));
-            this.btnNext.ButtonMouseStatus = poUtils.enmButtonMouseStatus.normal;
+            this.btnNext.ButtonMouseStatus = poUtils.enmButtonMouseStatus.Normal;
             this.btnNext.ButtonText = "";
-            this.btnNext.ButtonType = poUtils.enmButtonType.picture;
+            this.btnNext.ButtonType = poUtils.enmButtonType.Picture;
             this.btnNext.Cursor = System.Windows.Forms.Cursors.Hand;
             this.btnNext.DefaultHighlight = false;
             this.btnNext.Disabled = false;
@@ -179,9 +181,9 @@ namespace poprtpnl
             this.btnPrevious.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("btnPrevious.BackgroundImage")));
             this.btnPrevious.ButtonImage = ((System.Drawing.Image)(resources.GetObject("btnPrevious.ButtonImage")));
             this.btnPrevious.ButtonImageDisabled = ((System.Drawing.Image)(resources.GetObject("btnPrevious.ButtonImageDisabled")));
-            this.btnPrevious.ButtonMouseStatus = poUtils.enmButtonMouseStatus.normal;
+            this.btnPrevious.ButtonMouseStatus = poUtils.enmButtonMouseStatus.Normal;
             this.btnPrevious.ButtonText = "";
-            this.btnPrevious.ButtonType = poUtils.enmButtonType.picture;
+            this.btnPrevious.ButtonType = poUtils.enmButtonType.Picture;
             this.btnPrevious.Cursor = System.Windows.Forms.Cursors.Hand;
             this.btnPrevious.DefaultHighlight = false;
             this.btnPrevious.Disabled = false;
@@ -197,9 +199,9 @@ namespace poprtpnl
             this.btnOK.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("btnOK.BackgroundImage")));
             this.btnOK.ButtonImage = ((System.Drawing.Image)(null));
             this.btnOK.ButtonImageDisabled = ((System.Drawing.Image)(null));
-            this.btnOK.ButtonMouseStatus = poUtils.enmButtonMouseStatus.normal;
+            this.btnOK.ButtonMouseStatus = poUtils.enmButtonMouseStatus.Normal;
             this.btnOK.ButtonText = "OK";
-            this.btnOK.ButtonType = poUtils.enmButtonType.text;
+            this.btnOK.ButtonType = poUtils.enmButtonType.Text;
             this.btnOK.Cursor = System.Windows.Forms.Cursors.Hand;
             this.btnOK.DefaultHighlight = true;
             this.btnOK.Disabled = false;
@@ -215,9 +217,9 @@ namespace poprtpnl
             this.btnCancel.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("btnCancel.BackgroundImage")));
             this.btnCancel.ButtonImage = ((System.Drawing.Image)(null));
             this.btnCancel.ButtonImageDisabled = ((System.Drawing.Image)(null));
-            this.btnCancel.ButtonMouseStatus = poUtils.enmButtonMouseStatus.normal;
+            this.btnCancel.ButtonMouseStatus = poUtils.enmButtonMouseStatus.Normal;
             this.btnCancel.ButtonText = "Cancel";
-            this.btnCancel.ButtonType = poUtils.enmButtonType.text;
+            this.btnCancel.ButtonType = poUtils.enmButtonType.Text;
             this.btnCancel.Cursor = System.Windows.Forms.Cursors.Hand;
             this.btnCancel.DefaultHighlight = false;
             this.btnCancel.Disabled = false;

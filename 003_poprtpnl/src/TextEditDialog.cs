@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.ComponentModel;
 using System.Windows.Forms;
-using poPanelEffect;
+using poPanelEffects;
 using poFrames;
 using poUtils;
 
@@ -329,9 +329,9 @@ namespace poprtpnl
             this.btnOK.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("btnOK.BackgroundImage")));
             this.btnOK.ButtonImage = null;
             this.btnOK.ButtonImageDisabled = null;
-            this.btnOK.ButtonMouseStatus = poUtils.enmButtonMouseStatus.mouseDefault;
+            this.btnOK.ButtonMouseStatus = poUtils.enmButtonMouseStatus.Normal;
             this.btnOK.ButtonText = "OK";
-            this.btnOK.ButtonType = poUtils.enmButtonType.image;
+            this.btnOK.ButtonType = poUtils.enmButtonType.Text;
             this.btnOK.Cursor = System.Windows.Forms.Cursors.Hand;
             this.btnOK.DefaultHighlight = true;
             this.btnOK.Disabled = false;
@@ -347,9 +347,9 @@ namespace poprtpnl
             this.btnCancel.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("btnCancel.BackgroundImage")));
             this.btnCancel.ButtonImage = null;
             this.btnCancel.ButtonImageDisabled = null;
-            this.btnCancel.ButtonMouseStatus = poUtils.enmButtonMouseStatus.mouseDefault;
+            this.btnCancel.ButtonMouseStatus = poUtils.enmButtonMouseStatus.Normal;
             this.btnCancel.ButtonText = "Cancel";
-            this.btnCancel.ButtonType = poUtils.enmButtonType.image;
+            this.btnCancel.ButtonType = poUtils.enmButtonType.Text;
             this.btnCancel.Cursor = System.Windows.Forms.Cursors.Hand;
             this.btnCancel.DefaultHighlight = false;
             this.btnCancel.Disabled = false;

@@ -179,7 +179,7 @@ namespace poprtpnl
 			this.btnOK.ButtonImageDisabled = null;
 			this.btnOK.ButtonMouseStatus = poUtils.enmButtonMouseStatus.Normal;
 			this.btnOK.ButtonText = "OK";
-			this.btnOK.ButtonType = poUtils.enmButtonType.Form;
+			this.btnOK.ButtonType = poUtils.enmButtonType.Text;
 			this.btnOK.Cursor = System.Windows.Forms.Cursors.Hand;
 			this.btnOK.DefaultHighlight = false;
 			this.btnOK.Disabled = false;
@@ -197,7 +197,7 @@ namespace poprtpnl
 			this.btnCancel.ButtonImageDisabled = null;
 			this.btnCancel.ButtonMouseStatus = poUtils.enmButtonMouseStatus.Normal;
 			this.btnCancel.ButtonText = "Cancel";
-			this.btnCancel.ButtonType = poUtils.enmButtonType.Form;
+			this.btnCancel.ButtonType = poUtils.enmButtonType.Text;
 			this.btnCancel.Cursor = System.Windows.Forms.Cursors.Hand;
 			this.btnCancel.DefaultHighlight = false;
 			this.btnCancel.Disabled = false;

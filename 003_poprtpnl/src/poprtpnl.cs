@@ -14,6 +14,7 @@ using System.Drawing.Drawing2D;
 using poUtils;
 using poFrames;
 using poPanelEffects;
+using Bitmap = System.Drawing.Bitmap;
 
 namespace poprtpnl
 {
