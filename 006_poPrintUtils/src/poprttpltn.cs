@@ -83,6 +83,7 @@ namespace poPrintUtils
 			this.imglstTemplateImage.ColorDepth = System.Windows.Forms.ColorDepth.Depth24Bit;
 			this.imglstTemplateImage.ImageSize = new System.Drawing.Size(150, 112);
 			this.imglstTemplateImage.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imglstTemplateImage.ImageStream")));
+			this.imglstTemplateImage.Images.Add(((System.Drawing.Image)(resources.GetObject("imglstTemplateImage.Image"))));
 			this.imglstTemplateImage.TransparentColor = System.Drawing.Color.Transparent;
 			// 
 			// poprttpltn
