@@ -29,7 +29,7 @@ namespace LEAD.Drawing
 		{
 			Bitmap lead = new Bitmap();
 			lead.bmp = Argb(image);
-			lead.bmp.RotateFlip(RotateFlipType.RotateNoneFlipY);
+			new Imaging.ImageProcessing.ImageProcessing().Flip(lead);
 			return lead;
 		}
 

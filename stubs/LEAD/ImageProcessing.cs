@@ -55,18 +55,26 @@ namespace LEAD.Drawing.Imaging.ImageProcessing
 			image.Set(b);
 		}
 
-		// Top to bottom.
+		// Top to bottom. (Bitmap.RotateFlip is not used: libgdiplus ignores it once a Graphics
+		// has drawn on the bitmap.)
 		public void Flip(Image image)
 		{
-			image.bmp.RotateFlip(RotateFlipType.RotateNoneFlipY);
-			image.Touch();
+			int row = image.Width * 4;
+			byte[] p = Image.Bytes(image.bmp), q = new byte[p.Length];
+			for (int y = 0; y < image.Height; y++)
+				Buffer.BlockCopy(p, y * row, q, (image.Height - 1 - y) * row, row);
+			Put(image, q);
 		}
 
 		// Left to right.
 		public void Reverse(Image image)
 		{
-			image.bmp.RotateFlip(RotateFlipType.RotateNoneFlipX);
-			image.Touch();
+			int w = image.Width;
+			byte[] p = Image.Bytes(image.bmp), q = new byte[p.Length];
+			for (int y = 0; y < image.Height; y++)
+				for (int x = 0; x < w; x++)
+					for (int c = 0; c < 4; c++) q[(y * w + w - 1 - x) * 4 + c] = p[(y * w + x) * 4 + c];
+			Put(image, q);
 		}
 
 		// angle in hundredths of a degree, clockwise (the Rotate dialog's dial has 90 on the
