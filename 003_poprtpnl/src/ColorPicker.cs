@@ -140,6 +140,8 @@ namespace poprtpnl
 
         public void OnMouseLeave(object sender, EventArgs e)
         {
+            // Under Mono a BorderStyle change makes the label a new window, which raises a Leave while the mouse is still on it.
+            if (((Label)sender).ClientRectangle.Contains(((Label)sender).PointToClient(Cursor.Position))) return;
             ((Label)sender).BorderStyle = BorderStyle.None;
             ((Label)sender).Cursor = Cursors.Default; // CursorDefault = IDC_ARROW       
         }

@@ -1304,8 +1304,8 @@ namespace poprtpage
 						string strFilePath = getFilePathFromName(strFileName);
 						// The stored background image path is relative to the folder of
 						// strFileName. getFilePathFromName supplies that folder with a trailing
-						// backslash.
-						m_BackgroundImage = Image.FromFile(strFilePath+aPrintPage.strBackgroundImageFile);
+						// backslash, which GDI+ under Mono only takes as the folder separator once replaced.
+						m_BackgroundImage = Image.FromFile((strFilePath+aPrintPage.strBackgroundImageFile).Replace('\\', System.IO.Path.DirectorySeparatorChar));
 						m_BackgroundColor = Color.White;
 						this.pnlMain.BackColor = m_BackgroundColor;
 						aPrintPage.UseBackgroundColor = false;
@@ -1426,7 +1426,7 @@ namespace poprtpage
 			{
 				if(aPrintPage.BackgroundImage != null)
 				{
-					aPrintPage.BackgroundImage.Save(strImageFile);
+					aPrintPage.BackgroundImage.Save(strImageFile.Replace('\\', System.IO.Path.DirectorySeparatorChar));
 				}
 			}
 			catch(Exception ex)
