@@ -1375,6 +1375,8 @@ private void saveImageFile(string strImageFile)
                 {
                     this.Region = null;
                 }
+                // The picture box is a window of its own, which Mono does not clip to the panel's Region.
+                this.pbxMain.Region = this.Region;
                 this.Refresh();
             }
             catch (System.Exception excep)

@@ -88,7 +88,7 @@ namespace poFrames
         }
         /// <summary>
         /// Draws an intWidth by intHeight image: four mitred sides, intFrameWidth wide, each a
-        /// gradient from the outer edge to the inner edge, and inside them the background fitted
+        /// gradient from the inner edge to the outer edge, and inside them the background fitted
         /// through resizeImage, or white when there is none. Returns null on error.
         /// </summary>
         public System.Drawing.Image getBevelFrameImage(int intWidth, int intHeight, int intFrameWidth, System.Drawing.Color FrameColor, System.Drawing.Color FrameHighlightColor, string strBevelType, System.Drawing.Image BackgroundImage)
@@ -117,17 +117,18 @@ namespace poFrames
                 blend.Colors = colors;
                 blend.Positions = fPositions;
 
-                // Each side: its trapezoid, and the gradient's start (outer edge) and end (inner edge).
+                // Each side: its trapezoid, and the gradient's start (inner edge) and end (outer
+                // edge), so "InnerBevel" has its highlight next to the picture.
                 Point[][] sides = new Point[][] {
                     new Point[] { new Point(0, 0), new Point(w, 0), new Point(w - fw, fw), new Point(fw, fw) },
                     new Point[] { new Point(0, h), new Point(w, h), new Point(w - fw, h - fw), new Point(fw, h - fw) },
                     new Point[] { new Point(0, 0), new Point(fw, fw), new Point(fw, h - fw), new Point(0, h) },
                     new Point[] { new Point(w, 0), new Point(w - fw, fw), new Point(w - fw, h - fw), new Point(w, h) } };
                 Point[][] ends = new Point[][] {
-                    new Point[] { new Point(0, 0), new Point(0, fw) },
-                    new Point[] { new Point(0, h), new Point(0, h - fw) },
-                    new Point[] { new Point(0, 0), new Point(fw, 0) },
-                    new Point[] { new Point(w, 0), new Point(w - fw, 0) } };
+                    new Point[] { new Point(0, fw), new Point(0, 0) },
+                    new Point[] { new Point(0, h - fw), new Point(0, h) },
+                    new Point[] { new Point(fw, 0), new Point(0, 0) },
+                    new Point[] { new Point(w - fw, 0), new Point(w, 0) } };
                 for (int i = 0; i < 4 && fw > 0; i++)
                 {
                     LinearGradientBrush brush = new LinearGradientBrush(ends[i][0], ends[i][1], FrameColor, FrameColor);
