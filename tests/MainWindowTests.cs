@@ -8,8 +8,21 @@ using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
-public class MainWindowTests
+public class MainWindowTests : IDisposable
 {
+	// Shown windows left to the finalizer crash Mono's X11 driver at exit.
+	System.Collections.Generic.List<Form> m_windows = new System.Collections.Generic.List<Form>();
+
+	public void Dispose()
+	{
+		foreach (DranoRenPrint.MainForm f in m_windows)
+		{
+			if (f.m_poExplorer != null)
+				f.m_poExplorer.Dispose();
+			f.Dispose();
+		}
+	}
+
 	static string Folder()
 	{
 		string strFolder = Path.Combine(Path.GetTempPath(), "mainwindow" + Guid.NewGuid().ToString("N"));
@@ -29,9 +42,10 @@ public class MainWindowTests
 	}
 
 	// The window as it starts, with a page added by double-clicking each named template's tile.
-	static DranoRenPrint.MainForm Window(params string[] templates)
+	DranoRenPrint.MainForm Window(params string[] templates)
 	{
 		DranoRenPrint.MainForm f = new DranoRenPrint.MainForm();
+		m_windows.Add(f);
 		f.Show();
 		foreach (string strName in templates)
 			foreach (Control tile in f.tplList.Controls[0].Controls)
