@@ -7,7 +7,7 @@ namespace poUtils
 {
 	/// <summary>
 	/// A button painted on its BackgroundImage (stretched), with ButtonImage and ButtonText laid
-	/// out by ButtonType. It lightens under the mouse, darkens while pressed or Pushed, and
+	/// out by ButtonType. It lightens and gets a blue edge under the mouse, darkens while pressed or Pushed, and
 	/// DefaultHighlight gives it a dark border. While Disabled it is drawn greyed and raises no
 	/// Click, so handlers such as poeditor's btnCropImage_Click never run on a disabled button.
 	/// </summary>
@@ -139,6 +139,8 @@ namespace poUtils
 				{
 					using (Brush br = new SolidBrush(Color.FromArgb(70, Color.White)))
 						g.FillRectangle(br, rcClient);
+					using (Pen pen = new Pen(Color.FromArgb(99, 117, 214)))
+						g.DrawRectangle(pen, 0, 0, rcClient.Width - 1, rcClient.Height - 1);
 				}
 				else if (status == enmButtonMouseStatus.Down)
 				{
