@@ -118,6 +118,22 @@ public class MainWindowTests : IDisposable
 	}
 
 	[Fact]
+	public void ExplorerTreeLeadsFromTheDriveDownToAPictureFolder()
+	{
+		string strFolder = Folder();
+		DranoRenPrint.poExplorer explorer = new DranoRenPrint.poExplorer();
+		TreeNode node = new TreeNode("/");
+		node.Tag = "/";
+		foreach (string strPart in strFolder.Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+		{
+			explorer.FillFoldersInTree(node);
+			node = node.Nodes.Cast<TreeNode>().First(n => n.Text == strPart);
+		}
+		Assert.Equal(strFolder, node.Tag);
+		explorer.Dispose();
+	}
+
+	[Fact]
 	public void PanelCommandsAddPanelsAndDeleteKeyRemovesTheSelectedOne()
 	{
 		DranoRenPrint.MainForm f = Window("letter-portrait-two-photos");

@@ -415,9 +415,9 @@ namespace DranoRenPrint
 				foreach(DirectoryInfo subFolder in subFolders)
 				{
 					System.Windows.Forms.TreeNode newFolderNode = pNode.Nodes.Add(subFolder.Name);
-					// The child path is the parent path plus the folder name, e.g. "D:\Pictures"
-					// and "Trips" give "D:\Pictures\Trips".
-					newFolderNode.Tag			= pNode.Tag+@"\"+subFolder.Name;
+					// The child path is the folder's full path, e.g. "D:\Pictures\Trips" or
+					// "/home/me/Pictures" (a backslash after the drive "/" would make a UNC path).
+					newFolderNode.Tag			= subFolder.FullName;
 					newFolderNode.ImageIndex	= 6;
 					newFolderNode.SelectedImageIndex = 7;
 					newFolderNode.Nodes.Add("");

@@ -38,6 +38,8 @@ namespace poPrintUtils
 			this.SetStyle(ControlStyles.DoubleBuffer,true);
 			this.SetStyle(ControlStyles.UserPaint,true);
 			this.SetStyle(ControlStyles.AllPaintingInWmPaint,true);
+			// Paint sizes the tile to its page; the whole tile is painted again at the new size.
+			this.SetStyle(ControlStyles.ResizeRedraw,true);
 		}
 
 		/// <summary> 
