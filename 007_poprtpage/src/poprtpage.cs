@@ -202,11 +202,9 @@ namespace poprtpage
 							{
 								aPrintPage.UseBackgroundColor = Boolean.Parse(sValue);
 							}
-							else if(xN.Name.ToUpper() == "COLOR")
+							else if(xN.Name.ToUpper() == "BACKGROUNDCOLOR")
 							{
-								// The colour is stored as a signed ARGB integer. Note that this
-								// reader looks for "Color", while the page writer emits
-								// "BackgroundColor".
+								// The colour is stored as a signed ARGB integer.
 								aPrintPage.BackgroundColor = Color.FromArgb(int.Parse(sValue));
 							}
 						}
@@ -550,6 +548,7 @@ namespace poprtpage
 
 		public void OnMyPanelDoubleClicked(object sender)
 		{
+			m_bPageChanged = true;
 		}
 
 
