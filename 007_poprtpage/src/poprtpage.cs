@@ -339,6 +339,7 @@ namespace poprtpage
 						tempPanel.OnclickAddImage += new poprtpnl.poprtpnl.clickAddImage(ClickAddImage);
 						tempPanel.OnDeletePanel += new poprtpnl.poprtpnl.deletePanel(DeletePanel);
 						tempPanel.Tag = strIndex;
+						tempPanel.dblZoom =  dblZoom;
 						tempPanel.m_Type = aPrintPage.aPrintPanelCol.Item(i).Type;
 						tempPanel.Size = new System.Drawing.Size(Width, Height);
 						if(tempPanel.m_Type =="Text")
