@@ -584,7 +584,7 @@ namespace poprtpnl
 			btnZoom.ContextMenu = new ContextMenu(CreateZoomMenu());
 
 			// Uses 100% only when the whole image already fits inside the picture box on both
-			// axes. Otherwise the image is stretched to fit.
+			// axes. Otherwise the image is shrunk to fit, keeping its shape.
 			if(m_CurrentImage.Height<picMain.Height && m_CurrentImage.Width<picMain.Width)
 			{
 				SelectMenuItemByMenuName("100%");
@@ -817,7 +817,7 @@ namespace poprtpnl
 					picMain.Left=0;
 					picMain.Height=pnlMain.ClientRectangle.Height;
 					picMain.Width=pnlMain.ClientRectangle.Width;
-					picMain.SizeMode = LEAD.Windows.Forms.PictureBox.PictureBoxSizeMode.StretchImage;
+					picMain.SizeMode = LEAD.Windows.Forms.PictureBox.PictureBoxSizeMode.Fit;
 					this.positionImage();
 					m_strZoom = menuName;
 				}
@@ -890,6 +890,7 @@ namespace poprtpnl
 				{
 					m_CurrentImage=dlg.imgOriginal;
 					picMain.LEADImage=m_CurrentImage;
+					this.SelectMenuItemByMenuName(m_strZoom);
 				}
 				dlg.Dispose();
 			}
@@ -1357,6 +1358,7 @@ namespace poprtpnl
 				}
 				m_CurrentImage =  CloneImage(m_imageUndo);
 				picMain.LEADImage = m_CurrentImage;
+				this.SelectMenuItemByMenuName(m_strZoom);
 				this.btnUndo.Enabled = false;
 			}
 			catch(Exception ex)
