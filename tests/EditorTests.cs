@@ -6,6 +6,9 @@ using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
+// Tests that answer dialogs look through Application.OpenForms, which all test classes share: run them one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public class EditorTests
 {
 	// A 300x200 picture in an image panel, its top left quarter in one colour and the rest in another.
@@ -61,43 +64,54 @@ public class EditorTests
 		return new Bitmap(panel.leadimageCurrent.ToImage());
 	}
 
-	[Fact]
-	public void PanelTakesTheEditorsPictureAfterCropUndoAndCropAgain()
+	// A timer that hands the first dialog of type T to answer, once. (Mono runs no timer's Tick
+	// again while it is in progress, so a dialog opened by an answer needs a timer of its own.)
+	static Timer Answer<T>(Action<Form> answer)
 	{
-		// In the editor: crop the top half, Undo, crop the (blue) bottom half, OK.
-		poprtpnl.poprtpnl panel = Panel(Color.Red, Color.Blue);
-		double dShapeAfterUndo = 0;
 		Timer timer = new Timer();
 		timer.Interval = 200;
 		timer.Tick += delegate {
 			foreach (Form f in Application.OpenForms)
-				if (f is poprtpnl.poeditor)
-				{
-					timer.Stop();
-					Control pic = Find(f, "picMain");
-					Click(f, "btnCrop");
-					Drag(pic, 1, 1, pic.Width - 1, pic.Height / 2 - 3);
-					Click(f, "btnCropImage");
-					Click(f, "btnUndo");
-					dShapeAfterUndo = (double)pic.Width / pic.Height;
-					Click(f, "btnCrop");
-					Drag(pic, 1, pic.Height / 2 + 3, pic.Width - 1, pic.Height - 1);
-					Click(f, "btnCropImage");
-					Click(f, "btnOK");
-					return;
-				}
+				if (f is T) { timer.Stop(); answer(f); return; }
 		};
 		timer.Start();
-		panel.editImageText();
-		timer.Stop();
+		return timer;
+	}
 
+	[Fact]
+	public void PanelTakesTheEditorsPictureAfterCropUndoAndFlip()
+	{
+		// In the editor: crop the top half, Undo, select the bottom half for a crop but mirror
+		// the picture in the Flip dialog instead, OK.
+		poprtpnl.poprtpnl panel = Panel(Color.Red, Color.Blue);
+		Size cropped = Size.Empty;
+		double dShapeAfterUndo = 0;
+		Timer flip = Answer<poprtpnl.ImageEditDialogFlip>(dlg => { Click(dlg, "btnReverse"); Click(dlg, "btnOK"); });
+		Timer edit = Answer<poprtpnl.poeditor>(f => {
+			Control pic = Find(f, "picMain");
+			Click(f, "btnCrop");
+			Drag(pic, 1, 1, pic.Width - 1, pic.Height / 2 - 3);
+			Click(f, "btnCropImage");
+			cropped = new Size(((poprtpnl.poeditor)f).m_CurrentImage.Width, ((poprtpnl.poeditor)f).m_CurrentImage.Height);
+			Click(f, "btnUndo");
+			dShapeAfterUndo = (double)pic.Width / pic.Height;
+			Click(f, "btnCrop");
+			Drag(pic, 1, pic.Height / 2 + 3, pic.Width - 1, pic.Height - 1);
+			Click(f, "btnFlip");
+			Click(f, "btnOK");
+		});
+		panel.editImageText();
+		flip.Stop();
+		edit.Stop();
+
+		Assert.True(cropped.Width > 290 && cropped.Height > 90 && cropped.Height < 100, cropped.ToString());
 		Assert.InRange(dShapeAfterUndo, 1.45, 1.55);	// the whole undone picture is shown
 		Bitmap result = new Bitmap(panel.leadimageCurrent.ToImage());
-		Assert.True(result.Width > 290 && result.Height > 80 && result.Height < 100, result.Size.ToString());
-		Assert.Equal(Color.Blue.ToArgb(), result.GetPixel(5, 2).ToArgb());
-		Assert.Equal(Color.Blue.ToArgb(), result.GetPixel(result.Width - 5, result.Height - 2).ToArgb());
+		Assert.Equal(new Size(300, 200), result.Size);
+		Assert.Equal(Color.Red.ToArgb(), result.GetPixel(280, 20).ToArgb());
+		Assert.Equal(Color.Blue.ToArgb(), result.GetPixel(20, 20).ToArgb());
 		Bitmap shown = new Bitmap(((LEAD.Windows.Forms.PictureBox)Find(panel, "pbxMain")).LEADImage.ToImage());
-		Assert.Equal(Color.Blue.ToArgb(), shown.GetPixel(shown.Width / 2, 2).ToArgb());
+		Assert.Equal(Color.Red.ToArgb(), shown.GetPixel(shown.Width - 5, 5).ToArgb());
 	}
 
 	[Theory]

@@ -850,11 +850,10 @@ namespace poprtpnl
 
 			try
 			{
-				// Unlike the other edit buttons, this saves the undo copy before resetEditImage.
-				// The undo image is taken from whatever picMain shows at that moment, which can be
-				// the grayed rubberband preview.
-				setUndoImage();
+				// As for the other edit buttons, resetEditImage puts the real image back into
+				// picMain before setUndoImage reads it, not the grayed rubberband preview.
 				resetEditImage();
+				setUndoImage();
 				ImageEditDialogFlip dlg=new ImageEditDialogFlip();
 				dlg.imgOriginal=m_CurrentImage;
 				if(dlg.ShowDialog()==DialogResult.OK)
