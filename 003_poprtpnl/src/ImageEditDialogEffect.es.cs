@@ -650,6 +650,7 @@ namespace poprtpnl
 
 				tbrChange.TickFrequency = 250;
 				gbxChange.Text = "Emboss";
+				cboChangeType.Items.Clear();
 				cboChangeType.Items.Add("Left");
 				cboChangeType.Items.Add("Top");
 				cboChangeType.Items.Add("Upper Left");
