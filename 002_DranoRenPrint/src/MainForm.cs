@@ -412,7 +412,10 @@ namespace DranoRenPrint
 				else if (sender == btnFrame)
 					CurrentPage.addFrameToSelectedPanel();
 				else if (sender == btnShape)
+				{
 					CurrentPage.addPanelEffectToSelectedPanel();
+					btnFrame.Disabled = CurrentPage.IsPanelEffectOnSelectedPanel();
+				}
 				else if (sender == btnBackground)
 					CurrentPage.addBackground();
 				else if (sender == btnPrint)
