@@ -1,10 +1,9 @@
 using System;
 using System.Drawing;
 using System.IO;
-using System.Reflection;
-using System.Windows.Forms;
 using System.Xml;
 using Xunit;
+using static TestKit;
 
 public class BackgroundTests
 {
@@ -18,13 +17,6 @@ public class BackgroundTests
 		return page;
 	}
 
-	static Color PrintedCorner(poprtpage.poprtpage page)
-	{
-		Bitmap paper = new Bitmap(850, 1100);
-		using (Graphics g = Graphics.FromImage(paper)) page.DrawPrintPage(g, 1, 1, false);
-		return paper.GetPixel(20, 20);
-	}
-
 	[Fact]
 	public void BackgroundImageChosenIsPrintedAndComesBackFromTheProject()
 	{
@@ -33,30 +25,16 @@ public class BackgroundTests
 			+ "<BackgroundColor>-1</BackgroundColor><BackgroundImage></BackgroundImage></Page>", "");
 
 		// While the dialog is up, double-click its first tile (backgrounds/Letter/Portrait/1_Cream.jpg).
-		Timer timer = new Timer();
-		timer.Interval = 200;
-		timer.Tick += delegate {
-			foreach (Form f in Application.OpenForms)
-				if (f is poprtpage.SelectBackground)
-				{
-					timer.Stop();
-					Control tile = f.Controls.Find("0", true)[0];
-					typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tile, new object[] { EventArgs.Empty });
-					return;
-				}
-		};
-		timer.Start();
-		page.addBackground();
+		WithDialog(delegate(poprtpage.SelectBackground dlg) { Raise(Find(dlg, "0"), "DoubleClick", EventArgs.Empty); }, delegate { page.addBackground(); });
 
 		Color cream = Color.FromArgb(0xF5, 0xEB, 0xD7);
 		Assert.False(page.aPrintPage.UseBackgroundColor);
-		Assert.True(ColorsClose(cream, PrintedCorner(page)));
+		Assert.True(ColorsClose(cream, PrintedPaper(page).GetPixel(20, 20)));
 
-		string strProject = Path.Combine(Path.GetTempPath(), "bgtest", "proj.xml");
-		Directory.CreateDirectory(Path.GetDirectoryName(strProject));
+		string strProject = Path.Combine(Folder(), "proj.xml");
 		page.savePageBackgroundImage(strProject, "p1");
 		poprtpage.poprtpage reopened = LetterPage(page.getXMLFromPageProperty().OuterXml, strProject);
-		Assert.True(ColorsClose(cream, PrintedCorner(reopened)));
+		Assert.True(ColorsClose(cream, PrintedPaper(reopened).GetPixel(20, 20)));
 	}
 
 	static bool ColorsClose(Color a, Color b)

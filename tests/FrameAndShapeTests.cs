@@ -1,54 +1,45 @@
 using System.Drawing;
-using System.Drawing.Imaging;
-using System.IO;
 using Xunit;
+using static TestKit;
 
 public class FrameAndShapeTests
 {
-	// An image panel holding a plain blue 200x150 picture, loaded the way the page loads one.
-	static poprtpnl.poprtpnl BluePanel()
+	// The print image of a panel whose 300x200 picture is red in its top left quarter and blue elsewhere:
+	// with neither frame nor shape, in the frame chosen for it, or cut by the shape chosen for it.
+	[Theory]
+	[InlineData("Neither")]
+	[InlineData("Frame")]
+	[InlineData("Shape")]
+	public void PanelPrintImageShowsThePictureUprightInItsFrameOrShape(string strAround)
 	{
-		string strFile = Path.Combine(Path.GetTempPath(), "frameandshape.png");
-		using (Bitmap bmp = new Bitmap(200, 150))
+		poprtpnl.poprtpnl panel = ImagePanel(Color.Red, Color.Blue);
+		if (strAround == "Frame")
 		{
-			using (Graphics g = Graphics.FromImage(bmp)) g.Clear(Color.Blue);
-			bmp.Save(strFile, ImageFormat.Png);
+			// What addFrameFromTemplate stores after OK on a black frame 10 pixels wide.
+			panel.m_Frame.m_strFrameColor = "-16777216";
+			panel.m_Frame.m_strFrameHighlightColor = "-2302756";
+			panel.m_Frame.m_strFrameStyle = "InnerBevel";
+			panel.m_Frame.m_intFrameWidth = 10;
+			panel.m_Frame.m_bFrame = true;
+			panel.addFrame();
 		}
-		poprtpnl.poprtpnl panel = new poprtpnl.poprtpnl();
-		panel.m_Type = "Image";
-		panel.loadImage(strFile);
-		return panel;
-	}
+		if (strAround == "Shape")
+		{
+			// What addPanelEffectFromTemplate stores after OK on the Oval shape.
+			panel.m_PanelEffect.m_strPanelEffectStyle = "Oval";
+			panel.m_PanelEffect.m_bPanelEffect = true;
+			panel.addPanelEffect();
+		}
 
-	[Fact]
-	public void FrameChosenForPanelIsDrawnInItsPrintImage()
-	{
-		poprtpnl.poprtpnl panel = BluePanel();
-		// What addFrameFromTemplate stores after OK on a black frame 10 pixels wide.
-		panel.m_Frame.m_strFrameColor = "-16777216";
-		panel.m_Frame.m_strFrameHighlightColor = "-2302756";
-		panel.m_Frame.m_strFrameStyle = "InnerBevel";
-		panel.m_Frame.m_intFrameWidth = 10;
-		panel.m_Frame.m_bFrame = true;
-		panel.addFrame();
-
-		Bitmap print = new Bitmap(panel.getPanelImageForPrint(200, 150, true));
-		Assert.Equal(new Size(200, 150), print.Size);
-		Assert.True(print.GetPixel(0, 75).GetBrightness() < 0.2);	// frame's dark outer edge
-		Assert.Equal(Color.Blue.ToArgb(), print.GetPixel(100, 75).ToArgb());	// picture inside
-	}
-
-	[Fact]
-	public void ShapeChosenForPanelCutsItsPrintImage()
-	{
-		poprtpnl.poprtpnl panel = BluePanel();
-		// What addPanelEffectFromTemplate stores after OK on the Oval shape.
-		panel.m_PanelEffect.m_strPanelEffectStyle = "Oval";
-		panel.m_PanelEffect.m_bPanelEffect = true;
-		panel.addPanelEffect();
-
-		Bitmap print = new Bitmap(panel.getPanelImageForPrint(200, 150, true));
-		Assert.Equal(Color.FromArgb(254, 254, 254).ToArgb(), print.GetPixel(2, 2).ToArgb());	// corner cut away
-		Assert.Equal(Color.Blue.ToArgb(), print.GetPixel(100, 75).ToArgb());
+		Bitmap print = new Bitmap(panel.getPanelImageForPrint(150, 100, true));
+		Assert.Equal(new Size(150, 100), print.Size);
+		if (strAround == "Frame")
+			Assert.True(print.GetPixel(0, 50).GetBrightness() < 0.2);	// frame's dark outer edge
+		if (strAround == "Shape")
+			Assert.Equal(Color.FromArgb(254, 254, 254).ToArgb(), print.GetPixel(2, 2).ToArgb());	// corner cut away
+		// The red quarter is still at the top left, inside the frame or shape.
+		Assert.Equal(Color.Red.ToArgb(), print.GetPixel(40, 25).ToArgb());
+		Assert.Equal(Color.Blue.ToArgb(), print.GetPixel(110, 25).ToArgb());
+		Assert.Equal(Color.Blue.ToArgb(), print.GetPixel(40, 75).ToArgb());
 	}
 }

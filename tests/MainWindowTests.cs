@@ -4,9 +4,9 @@ using System.Drawing.Imaging;
 using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
+using static TestKit;
 
 public class MainWindowTests : IDisposable
 {
@@ -23,24 +23,6 @@ public class MainWindowTests : IDisposable
 		}
 	}
 
-	static string Folder()
-	{
-		string strFolder = Path.Combine(Path.GetTempPath(), "mainwindow" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(strFolder);
-		return strFolder;
-	}
-
-	static string RedPicture()
-	{
-		string strFile = Path.Combine(Folder(), "red.jpg");
-		using (Bitmap bmp = new Bitmap(400, 300))
-		{
-			using (Graphics g = Graphics.FromImage(bmp)) g.Clear(Color.Red);
-			bmp.Save(strFile, ImageFormat.Jpeg);
-		}
-		return strFile;
-	}
-
 	// The window as it starts, with a page added by double-clicking each named template's tile.
 	DranoRenPrint.MainForm Window(params string[] templates)
 	{
@@ -54,32 +36,11 @@ public class MainWindowTests : IDisposable
 		return f;
 	}
 
-	static int PanelIndex(poprtpage.poprtpage page, string strType)
-	{
-		for (int i = 0; ; i++)
-			if (((poprtpnl.poprtpnl)page.pnlMain.Controls[i]).m_Type == strType)
-				return i;
-	}
-
 	static void FillPanels(poprtpage.poprtpage page, string strPicture, string strText)
 	{
 		page.iSelectedPanel = PanelIndex(page, "Image");
 		page.addImageToSelectedPanel(strPicture);
 		((poprtpnl.poprtpnl)page.pnlMain.Controls[PanelIndex(page, "Text")]).m_popText.m_strText = strText;
-	}
-
-	// Runs act while a timer hands each dialog that opens to answer, once.
-	static void WithDialog(Action<Form> answer, Action act)
-	{
-		Timer timer = new Timer();
-		timer.Interval = 300;
-		timer.Tick += delegate {
-			foreach (Form dlg in Application.OpenForms)
-				if (dlg.Modal) { timer.Stop(); answer(dlg); return; }
-		};
-		timer.Start();
-		act();
-		timer.Stop();
 	}
 
 	[Fact]
@@ -105,10 +66,10 @@ public class MainWindowTests : IDisposable
 		WithDialog(delegate(Form dlg) { dlg.DialogResult = DialogResult.Cancel; }, delegate { f.page_OnclickAddImage(page); });
 		Assert.False(page.ExistingSelectedPanelImage());
 		DranoRenPrint.poExplorer explorer = f.m_poExplorer;
-		string strPicture = RedPicture();
+		string strPicture = Picture(Color.Red, Color.Red);
 		WithDialog(delegate(Form dlg) {
-			poImageUtils.polstvw list = (poImageUtils.polstvw)dlg.Controls.Find("polstvw1", true)[0];
-			list.addImage("red.jpg", strPicture);
+			poImageUtils.polstvw list = (poImageUtils.polstvw)Find(dlg, "polstvw1");
+			list.addImage("picture.png", strPicture);
 			((poImageUtils.potnvw)list.Controls[0].Controls[0]).m_bSelected = true;
 			dlg.DialogResult = DialogResult.OK;
 		}, delegate { f.page_OnclickAddImage(page); });
@@ -142,8 +103,7 @@ public class MainWindowTests : IDisposable
 		f.btnCommand_Click(f.btnAddImagePanel, EventArgs.Empty);
 		Assert.Equal(4, page.pnlMain.Controls.Count);
 		page.iSelectedPanel = PanelIndex(page, "Text");
-		typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
-			.Invoke(page.pnlMain.Controls[page.iSelectedPanel], new object[] { new KeyEventArgs(Keys.Delete) });
+		Raise(page.pnlMain.Controls[page.iSelectedPanel], "KeyDown", new KeyEventArgs(Keys.Delete));
 		Assert.Equal(3, page.pnlMain.Controls.Count);
 		Assert.True(f.btnEdit.Disabled);
 	}
@@ -152,7 +112,7 @@ public class MainWindowTests : IDisposable
 	public void PrintDrawsTheCurrentPageOnItsPaperWithTheEvaluationNotice()
 	{
 		DranoRenPrint.MainForm f = Window("letter-landscape-title-two-photos");
-		FillPanels(f.CurrentPage, RedPicture(), "Title");
+		FillPanels(f.CurrentPage, Picture(Color.Red, Color.Red), "Title");
 		PrintDocument pd = f.getPrintDocument();
 		Assert.True(pd.DefaultPageSettings.Landscape);
 		Assert.Equal(850, pd.DefaultPageSettings.PaperSize.Width);
@@ -184,17 +144,31 @@ public class MainWindowTests : IDisposable
 	public void SavedProjectOpensWithTheSamePagesPicturesAndText()
 	{
 		DranoRenPrint.MainForm f = Window("letter-portrait-photo-caption", "letter-landscape-title-two-photos");
-		FillPanels((poprtpage.poprtpage)f.m_alPages[0], RedPicture(), "First");
-		FillPanels((poprtpage.poprtpage)f.m_alPages[1], RedPicture(), "Second");
+		string strPicture = Picture(Color.Red, Color.Blue);
+		FillPanels((poprtpage.poprtpage)f.m_alPages[0], strPicture, "First");
+		FillPanels((poprtpage.poprtpage)f.m_alPages[1], strPicture, "Second");
 		Assert.True(f.isProjectChanged());
-		string strProject = Path.Combine(Folder(), "album.xml");
+		// Named as on Windows, so the pictures are kept by names relative to the project.
+		string strFolder = Folder(), strProject = strFolder + "\\album.xml";
 		f.saveProjectFile(strProject);
 		Assert.False(f.isProjectChanged());
+
+		// Each panel's picture is kept upright as a JPEG beside the project, named for its page and place.
+		poprtpage.poprtpage page = (poprtpage.poprtpage)f.m_alPages[1];
+		int iImage = PanelIndex(page, "Image");
+		string strSaved = "album_images\\p2_" + (iImage + 1) + ".jpg";
+		Assert.Equal(strSaved, ((poprtpnl.poprtpnl)page.pnlMain.Controls[iImage]).m_ImageEdit.m_strImageFile);
+		using (Bitmap saved = new Bitmap(Path.Combine(strFolder, strSaved.Replace('\\', '/'))))
+		{
+			Assert.Equal(ImageFormat.Jpeg.Guid, saved.RawFormat.Guid);
+			Assert.Equal(new Size(300, 200), saved.Size);
+			Assert.True(saved.GetPixel(20, 20).R > 240 && saved.GetPixel(280, 180).B > 240);
+		}
 
 		DranoRenPrint.MainForm g = Window();
 		g.openProjectFile(strProject);
 		Assert.Equal(2, g.m_alPages.Count);
-		poprtpage.poprtpage page = (poprtpage.poprtpage)g.m_alPages[1];
+		page = (poprtpage.poprtpage)g.m_alPages[1];
 		Assert.Equal(3, page.pnlMain.Controls.Count);
 		Assert.Equal("Second", ((poprtpnl.poprtpnl)page.pnlMain.Controls[PanelIndex(page, "Text")]).m_popText.m_strText);
 		page.iSelectedPanel = PanelIndex(page, "Image");

@@ -1,37 +1,12 @@
 using System;
 using System.Drawing;
 using System.IO;
-using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
+using static TestKit;
 
 public class TextPanelTests
 {
-	static Control Find(Form dlg, string strName)
-	{
-		return dlg.Controls.Find(strName, true)[0];
-	}
-
-	// Runs act while a timer hands the text dialog, once it is up, to answer.
-	static void WithDialog(Action<poprtpnl.TextEditDialog> answer, Action act)
-	{
-		Timer timer = new Timer();
-		timer.Interval = 300;
-		timer.Tick += delegate {
-			foreach (Form dlg in Application.OpenForms)
-				if (dlg is poprtpnl.TextEditDialog) { timer.Stop(); answer((poprtpnl.TextEditDialog)dlg); return; }
-		};
-		timer.Start();
-		act();
-		timer.Stop();
-	}
-
-	static void Click(Control c)
-	{
-		typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
-	}
-
 	// Rows of the bitmap holding red text, and the mean column of its red pixels.
 	static int[] RedRowsAndMeanX(Bitmap bmp, Rectangle rect)
 	{
@@ -56,7 +31,7 @@ public class TextPanelTests
 		page.CreateControl();	// its Load takes its size as the maximum
 		page.setMaxSize(510, 660);
 		page.loadTemplateXML(Path.Combine(Path.Combine(Application.StartupPath, "templates"), "letter-portrait-photo-caption.xml"));
-		poprtpnl.poprtpnl panel = page.pnlMain.Controls.Cast<poprtpnl.poprtpnl>().First(p => p.m_Type == "Text");
+		poprtpnl.poprtpnl panel = (poprtpnl.poprtpnl)page.pnlMain.Controls[PanelIndex(page, "Text")];
 
 		// Two lines, 20 point, bold, centred, red (what the colour dialog's OK stores), OK.
 		WithDialog(delegate(poprtpnl.TextEditDialog dlg) {
@@ -65,7 +40,7 @@ public class TextPanelTests
 			((CheckBox)Find(dlg, "chkBold")).Checked = true;
 			((CheckBox)Find(dlg, "chkAlignCenter")).Checked = true;
 			dlg.m_FontColor = Color.Red;
-			Click(Find(dlg, "btnOK"));
+			Click(dlg, "btnOK");
 		}, delegate { panel.editImageText(); });
 
 		// On screen the 20 points are scaled by the page's 60 pixels per inch: two lines of 12 point.
@@ -84,9 +59,7 @@ public class TextPanelTests
 		again.Dispose();
 
 		// On paper (hundredths of an inch) the caption panel spans x 74..773, y 849..974.
-		Bitmap paper = new Bitmap(850, 1100);
-		using (Graphics g = Graphics.FromImage(paper)) page.DrawPrintPage(g, 1, 1, false);
-		int[] onPaper = RedRowsAndMeanX(paper, new Rectangle(74, 849, 699, 125));
+		int[] onPaper = RedRowsAndMeanX(PrintedPaper(page), new Rectangle(74, 849, 699, 125));
 		Assert.True(onPaper[0] > 30, "text rows on paper: " + onPaper[0]);
 		Assert.InRange(onPaper[1], 400, 446);
 		page.Dispose();
