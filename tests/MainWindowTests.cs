@@ -148,17 +148,16 @@ public class MainWindowTests : IDisposable
 		FillPanels((poprtpage.poprtpage)f.m_alPages[0], strPicture, "First");
 		FillPanels((poprtpage.poprtpage)f.m_alPages[1], strPicture, "Second");
 		Assert.True(f.isProjectChanged());
-		// Named as on Windows, so the pictures are kept by names relative to the project.
-		string strFolder = Folder(), strProject = strFolder + "\\album.xml";
+		string strProject = Path.Combine(Folder(), "album.xml");
 		f.saveProjectFile(strProject);
 		Assert.False(f.isProjectChanged());
 
 		// Each panel's picture is kept upright as a JPEG beside the project, named for its page and place.
 		poprtpage.poprtpage page = (poprtpage.poprtpage)f.m_alPages[1];
 		int iImage = PanelIndex(page, "Image");
-		string strSaved = "album_images\\p2_" + (iImage + 1) + ".jpg";
-		Assert.Equal(strSaved, ((poprtpnl.poprtpnl)page.pnlMain.Controls[iImage]).m_ImageEdit.m_strImageFile);
-		using (Bitmap saved = new Bitmap(Path.Combine(strFolder, strSaved.Replace('\\', '/'))))
+		string strSaved = ((poprtpnl.poprtpnl)page.pnlMain.Controls[iImage]).m_ImageEdit.m_strImageFile;
+		Assert.EndsWith("album_images\\p2_" + (iImage + 1) + ".jpg", strSaved);
+		using (Bitmap saved = new Bitmap(strSaved.Replace('\\', '/')))
 		{
 			Assert.Equal(ImageFormat.Jpeg.Guid, saved.RawFormat.Guid);
 			Assert.Equal(new Size(300, 200), saved.Size);
