@@ -679,10 +679,12 @@ namespace poprtpnl
 				changeEffect(false);
 			}
 
-			// Setting the range after the branches lets the TrackBar pull its Value inside the new
-			// range. When that changes Value, ValueChanged fires and the preview is redrawn.
+			// Setting the range after the branches pulls the TrackBar's Value inside the new range
+			// (Mono's TrackBar does not, hence the last line). When that changes Value,
+			// ValueChanged fires and the preview is redrawn.
 			tbrChange.Minimum = minValue;
 			tbrChange.Maximum = maxValue;
+			tbrChange.Value = Math.Min(Math.Max(tbrChange.Value, minValue), maxValue);
 			tbrChange.SmallChange = smallChange;
 		}
 
