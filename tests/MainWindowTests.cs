@@ -109,6 +109,21 @@ public class MainWindowTests : IDisposable
 	}
 
 	[Fact]
+	public void BuyNowHandsThePurchaseAddressToTheDesktopsOpener()
+	{
+		DranoRenPrint.MainForm f = Window();
+		string strFolder = Folder(), strHandedOn = Path.Combine(strFolder, "address"), strPath = Environment.GetEnvironmentVariable("PATH");
+		File.WriteAllText(Path.Combine(strFolder, "xdg-open"), "#!/bin/sh\necho \"$1\" > " + strHandedOn + "\n");
+		System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(strFolder, "xdg-open")).WaitForExit();
+		Environment.SetEnvironmentVariable("PATH", strFolder + ":" + strPath);
+		try { f.btnCommand_Click(f.btnBuyNow, EventArgs.Empty); }
+		finally { Environment.SetEnvironmentVariable("PATH", strPath); }
+		for (int i = 0; i < 100 && !File.Exists(strHandedOn); i++)
+			System.Threading.Thread.Sleep(100);
+		Assert.Equal("http://www.shop.example/purchase.asp\n", File.ReadAllText(strHandedOn));
+	}
+
+	[Fact]
 	public void PrintDrawsTheCurrentPageOnItsPaperWithTheEvaluationNotice()
 	{
 		DranoRenPrint.MainForm f = Window("letter-landscape-title-two-photos");

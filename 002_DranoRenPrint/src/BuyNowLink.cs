@@ -49,8 +49,11 @@ namespace DranoRenPrint
 			{
 				string strBuyNowLink = getBuyNowLinkPathInRegistry();
 				// Starting a URL opens it in the default browser; any failure is dropped here, so
-				// the caller never sees an error.
-				System.Diagnostics.Process.Start(strBuyNowLink);
+				// the caller never sees an error. Mono on Linux hands a URL on only to an opener it is given.
+				if (Environment.OSVersion.Platform == PlatformID.Unix)
+					System.Diagnostics.Process.Start("xdg-open", strBuyNowLink);
+				else
+					System.Diagnostics.Process.Start(strBuyNowLink);
 			}
 			catch 
 			{
