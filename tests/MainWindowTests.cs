@@ -109,6 +109,34 @@ public class MainWindowTests : IDisposable
 	}
 
 	[Fact]
+	public void DraggingASelectedPanelMovesItAndDraggingItsFramesHandleResizesIt()
+	{
+		DranoRenPrint.MainForm f = Window("letter-portrait-photo-caption");
+		poprtpage.poprtpage page = f.CurrentPage;
+		Control panel = page.pnlMain.Controls[PanelIndex(page, "Image")], picture = Find(panel, "pbxMain");
+		Raise(picture, "Click", EventArgs.Empty);
+		Point start = panel.Location;
+		Raise(picture, "MouseDown", new MouseEventArgs(MouseButtons.Left, 1, 50, 50, 0));
+		Raise(picture, "MouseMove", new MouseEventArgs(MouseButtons.Left, 0, 70, 80, 0));
+		Assert.Equal(new Point(start.X + 20, start.Y + 30), panel.Location);
+
+		// The lower handle of the frame's right piece, pressed (a real press captures the mouse) and dragged in two steps;
+		// the mouse stays captured, so the drag goes on.
+		poPrintUtils.poselfra right = page.Controls.OfType<poPrintUtils.poselfra>().First(s => s.FrameType == "Right");
+		Size size = panel.Size;
+		Point press = new Point(right.Left + 2, right.Bottom - 6);
+		Raise(right, "MouseDown", new MouseEventArgs(MouseButtons.Left, 1, press.X - right.Left, press.Y - right.Top, 0));
+		right.Capture = true;
+		foreach (int iStep in new int[] { 3, 13 })
+		{
+			Raise(right, "MouseMove", new MouseEventArgs(MouseButtons.Left, 0, press.X + iStep - right.Left, press.Y + iStep - right.Top, 0));
+			Application.DoEvents();
+		}
+		Assert.Equal(new Size(size.Width + 13, size.Height + 13), panel.Size);
+		Assert.True(right.Capture && right.Visible);
+	}
+
+	[Fact]
 	public void BuyNowHandsThePurchaseAddressToTheDesktopsOpener()
 	{
 		DranoRenPrint.MainForm f = Window();

@@ -792,8 +792,8 @@ namespace poprtpage
 
 		private void showActiveBorder(Rectangle rect)
 		{
-			// The border pieces are hidden while they are redrawn and moved, then shown together.
-			ActiveBorderVisible(false);
+			// The border pieces are redrawn and moved, then shown together. They are not hidden first:
+			// under Mono, hiding the piece being dragged ends the drag.
 			selLeft.FrameType = "Left";
 			selLeft.drawFrame(rect.Height);
 			// The left and top pieces start m_iFrameBorderFixed pixels outside the panel's corner.
