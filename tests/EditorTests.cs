@@ -6,13 +6,6 @@ using static TestKit;
 
 public class EditorTests
 {
-	static void Drag(Control c, int x1, int y1, int x2, int y2)
-	{
-		Raise(c, "MouseDown", new MouseEventArgs(MouseButtons.Left, 1, x1, y1, 0));
-		Raise(c, "MouseMove", new MouseEventArgs(MouseButtons.Left, 0, x2, y2, 0));
-		Raise(c, "MouseUp", new MouseEventArgs(MouseButtons.Left, 1, x2, y2, 0));
-	}
-
 	// Shows the dialog on the panel's picture, lets set change its controls, then presses OK.
 	static Bitmap AfterOK(Form dlg, poprtpnl.poprtpnl panel, Action<Form> set)
 	{

@@ -116,8 +116,7 @@ public class MainWindowTests : IDisposable
 		Control panel = page.pnlMain.Controls[PanelIndex(page, "Image")], picture = Find(panel, "pbxMain");
 		Raise(picture, "Click", EventArgs.Empty);
 		Point start = panel.Location;
-		Raise(picture, "MouseDown", new MouseEventArgs(MouseButtons.Left, 1, 50, 50, 0));
-		Raise(picture, "MouseMove", new MouseEventArgs(MouseButtons.Left, 0, 70, 80, 0));
+		Drag(picture, 50, 50, 70, 80);
 		Assert.Equal(new Point(start.X + 20, start.Y + 30), panel.Location);
 
 		// The lower handle of the frame's right piece, pressed (a real press captures the mouse) and dragged in two steps;

@@ -70,6 +70,14 @@ static class TestKit
 		typeof(Control).GetMethod("On" + strEvent, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { e });
 	}
 
+	// A left-button press at (x1, y1), one move to (x2, y2) and the release there.
+	public static void Drag(Control c, int x1, int y1, int x2, int y2)
+	{
+		Raise(c, "MouseDown", new MouseEventArgs(MouseButtons.Left, 1, x1, y1, 0));
+		Raise(c, "MouseMove", new MouseEventArgs(MouseButtons.Left, 0, x2, y2, 0));
+		Raise(c, "MouseUp", new MouseEventArgs(MouseButtons.Left, 1, x2, y2, 0));
+	}
+
 	public static void Click(Control form, string strButton)
 	{
 		Raise(Find(form, strButton), "Click", EventArgs.Empty);
