@@ -42,6 +42,7 @@ public class TextPanelTests
 			dlg.m_FontColor = Color.Red;
 			Click(dlg, "btnOK");
 		}, delegate { panel.editImageText(); });
+		Assert.True(page.m_bPageChanged);
 
 		// On screen the 20 points are scaled by the page's 60 pixels per inch: two lines of 12 point.
 		Control pbx = panel.Controls[0];

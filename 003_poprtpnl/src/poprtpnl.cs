@@ -853,6 +853,11 @@ namespace poprtpnl
                 tDlg.setTextForEdit(this.m_popText);
                 if (tDlg.ShowDialog() == DialogResult.OK)
                 {        
+                    // The page is told as for an edited picture, so the text counts as a change to save.
+                    if (OnDoubleClickImage != null)
+                    {
+                        this.OnDoubleClickImage(this);
+                    }
                     this.lnkAddImage.Visible = false;
                     this.pbxMain.Refresh();
                     RectangleF rectF = new RectangleF(0, 0
