@@ -49,6 +49,31 @@ public class EditorTests
 		Assert.Equal(Color.Red.ToArgb(), shown.GetPixel(shown.Width - 5, 5).ToArgb());
 	}
 
+	[Fact]
+	public void CropSelectionShowsTheRotatedPictureInGray()
+	{
+		// In the editor: Rotate 90 degrees with "Resize Canvas to Fit", OK; Crop, select the bottom half.
+		poprtpnl.poprtpnl panel = ImagePanel(Color.Red, Color.Blue);
+		Bitmap shown = null;
+		WithDialog(delegate(poprtpnl.poeditor f) {
+			Control pic = Find(f, "picMain");
+			WithDialog(delegate(poprtpnl.ImageEditDialogRotate dlg) {
+				((CheckBox)Find(dlg, "chkRotateResize")).Checked = true;
+				Click(dlg, "rdoAngle90");
+				Click(dlg, "btnOK");
+			}, delegate { Click(f, "btnRotate"); });
+			Click(f, "btnCrop");
+			Drag(pic, 1, pic.Height / 2 + 3, pic.Width - 1, pic.Height - 1);
+			shown = new Bitmap(((LEAD.Windows.Forms.PictureBox)pic).LEADImage.ToImage());
+			Click(f, "btnCancel");
+		}, delegate { panel.editImageText(); });
+
+		Assert.Equal(new Size(200, 300), shown.Size);
+		Color redGray = shown.GetPixel(180, 20), blueGray = shown.GetPixel(20, 20);	// red is now at the top right
+		Assert.True(redGray.R == redGray.G && redGray.G == redGray.B && redGray.R > blueGray.R, redGray + " " + blueGray);
+		Assert.Equal(Color.Blue.ToArgb(), shown.GetPixel(20, 280).ToArgb());	// the selection keeps its colour
+	}
+
 	// Its left-to-right button is pressed in the editor test above.
 	[Fact]
 	public void FlipDialogTurnsThePictureUpsideDownOnOK()

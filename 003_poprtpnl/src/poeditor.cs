@@ -1027,6 +1027,12 @@ namespace poprtpnl
 			try
 			{
 				this.btnCropImage.Disabled = true;
+				// The gray backdrop of the selection preview is made from the picture as it is now.
+				if(m_CurrentImageBgGray != null)
+				{
+					m_CurrentImageBgGray.Dispose();
+				}
+				m_CurrentImageBgGray = getBackgroundGrayImage(m_CurrentImage);
 				//
 				// Enable RubberBand feature for left mouse
 				// button.
