@@ -63,13 +63,12 @@ namespace poprtpnl
 		/// <summary>
 		/// Takes the caller's image as the working image without cloning it, so crop and red-eye
 		/// fixes, which change m_CurrentImage in place, also change the caller's object. The gray
-		/// background copy is built before InitializeComponent because it depends only on the
-		/// image.
+		/// background copy is built where a selection begins (startRubberBand), from the image as
+		/// it is then.
 		/// </summary>
 		public poeditor(LEAD.Drawing.Image img)
 		{
 			m_CurrentImage = img;
-			m_CurrentImageBgGray = getBackgroundGrayImage(m_CurrentImage);
 			//
 			// Required for Windows Form Designer support
 			//
