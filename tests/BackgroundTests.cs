@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Windows.Forms;
 using System.Xml;
 using Xunit;
 using static TestKit;
@@ -35,6 +36,16 @@ public class BackgroundTests
 		page.savePageBackgroundImage(strProject, "p1");
 		poprtpage.poprtpage reopened = LetterPage(page.getXMLFromPageProperty().OuterXml, strProject);
 		Assert.True(ColorsClose(cream, PrintedPaper(reopened).GetPixel(20, 20)));
+	}
+
+	[Fact]
+	public void ColorPickerPutsCustomBelowAnOddLastColour()
+	{
+		// Three colours: blue sits alone on the second row, Custom on the row below it.
+		poprtpnl.ColorPicker picker = new poprtpnl.ColorPicker();
+		picker.addColors(new Color[] { Color.Red, Color.Green, Color.Blue }, Color.White);
+		Control blue = picker.Controls[0].Controls[2], custom = picker.Controls[0].Controls[3];
+		Assert.True(custom.Top > blue.Bottom && picker.Height > custom.Bottom, blue.Bounds + " " + custom.Bounds + " " + picker.Height);
 	}
 
 	static bool ColorsClose(Color a, Color b)

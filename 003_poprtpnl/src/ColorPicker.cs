@@ -108,6 +108,8 @@ namespace poprtpnl
                 }
                 else
                 {
+                    // The row after the last swatch's, also when that swatch sits alone on its row.
+                    iRow = (i + 1) / 2;
                     l.Text = "Custom";
                     l.TextAlign = ContentAlignment.MiddleCenter;
                     l.Tag = customColor.ToArgb().ToString();
