@@ -125,4 +125,18 @@ public class EditorTests
 		Color edge = embossed.GetPixel(150, 50), flat = embossed.GetPixel(20, 20);
 		Assert.True(edge.R == edge.G && edge.G == edge.B && flat.R == flat.B && edge.R != flat.R, edge + " " + flat);
 	}
+
+	[Fact]
+	public void EffectDialogPreviewShowsTheEffectJustChosen()
+	{
+		// Posterize, the first effect, keeps the slider at its 2 levels, which turn this gray black.
+		Color gray = Color.FromArgb(100, 100, 100);
+		poprtpnl.ImageEditDialogEffect dlg = new poprtpnl.ImageEditDialogEffect();
+		dlg.imgOriginal = ImagePanel(gray, gray).leadimageCurrent;
+		dlg.Show();
+		((ComboBox)Find(dlg, "cboEffectType")).SelectedItem = "Posterize";
+		Color c = new Bitmap(dlg.imgAfter.ToImage()).GetPixel(50, 50);
+		dlg.Dispose();
+		Assert.Equal(Color.Black.ToArgb(), c.ToArgb());
+	}
 }

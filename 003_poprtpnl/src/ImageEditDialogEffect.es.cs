@@ -680,12 +680,13 @@ namespace poprtpnl
 			}
 
 			// Setting the range after the branches pulls the TrackBar's Value inside the new range
-			// (Mono's TrackBar does not, hence the last line). When that changes Value,
-			// ValueChanged fires and the preview is redrawn.
+			// (Mono's TrackBar does not, hence the third line). ValueChanged fires only when that
+			// changes Value, so its handler is called here too, to show the new effect.
 			tbrChange.Minimum = minValue;
 			tbrChange.Maximum = maxValue;
 			tbrChange.Value = Math.Min(Math.Max(tbrChange.Value, minValue), maxValue);
 			tbrChange.SmallChange = smallChange;
+			tbrChange_ValueChanged(tbrChange, EventArgs.Empty);
 		}
 
 		private void cboEffectType_SelectedIndexChanged(object sender, System.EventArgs e)
