@@ -654,6 +654,7 @@ namespace poprtpnl
 
             SolidBrush brush = new SolidBrush(m_FontColor);
 			e.Graphics.FillRectangle(brush, topBuffer, top, width, height);
+			brush.Dispose();
 		}
 
 		private void btnBgColor_Click(object sender, System.EventArgs e)
@@ -698,6 +699,8 @@ namespace poprtpnl
             Pen pen = new Pen(m_BorderColor);
             pen.Width = 1;
             g.DrawRectangle(pen, rtbText.Left - pen.Width, rtbText.Top - pen.Width, rtbText.Width + pen.Width, rtbText.Height  + pen.Width);
+            pen.Dispose();
+            g.Dispose();
 		}
 
 		private void btnBgColor_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
@@ -710,6 +713,7 @@ namespace poprtpnl
 
 			SolidBrush brush = new SolidBrush(m_BgColor);
 			e.Graphics.FillRectangle(brush, topBuffer, top, width, height);
+			brush.Dispose();
 		}
 
 		private void btnBorderColor_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
@@ -726,6 +730,7 @@ namespace poprtpnl
             Pen drawPen = new Pen(m_BorderColor);
 			drawPen.Width = pen;
 			e.Graphics.DrawRectangle(drawPen, left, top, width, height);
+			drawPen.Dispose();
 		}
 		#endregion
 
