@@ -83,6 +83,9 @@ namespace poprtpnl
 				}
 			}
 			
+			// Without Verdana the first font of the list is selected.
+			if (cboFontName.SelectedIndex == -1)
+				cboFontName.SelectedIndex = 0;
 			m_FontName = cboFontName.Items[cboFontName.SelectedIndex].ToString();
 			// Index 3 of the size list is "12". Both combos now have a selection, so this fires
 			// cboFontSize_SelectedIndexChanged, which sets m_FontSize and gives rtbText its first
