@@ -558,6 +558,7 @@ namespace poprtpnl
 
 				int ir = this.m_intRed/2;
 				int ig = this.m_intGreen/2;
+				int ib = this.m_intBlue/2;
 
 				LEAD.Drawing.Imaging.ImageProcessing.ColorFactor colorFactorRed = new LEAD.Drawing.Imaging.ImageProcessing.ColorFactor();
 				LEAD.Drawing.Imaging.ImageProcessing.ColorFactor colorFactorGreen = new LEAD.Drawing.Imaging.ImageProcessing.ColorFactor();
@@ -565,9 +566,9 @@ namespace poprtpnl
 
 				// Worked example: red 100, green 0, blue 0 gives ir 50 and ig 0, so ibl is 50, irl
 				// is -25 and igl is -25.
-				ibl = ir-ig/2-this.m_intBlue/2;
-				irl = -ir/2+ig-this.m_intBlue/2;
-				igl = -ir/2-ig/2+this.m_intBlue;
+				ibl = ir-ig/2-ib/2;
+				irl = -ir/2+ig-ib/2;
+				igl = -ir/2-ig/2+ib;
 
 				// Each level is kept in -100..0. Example levels turn into 100, 0, 0 for
 				// colorFactorRed and 12, 75, 12 for colorFactorGreen, because -(-25/2) truncates
