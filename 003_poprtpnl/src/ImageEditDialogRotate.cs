@@ -631,6 +631,7 @@ namespace poprtpnl
 
 				changeEffect(false);
 			}
+			closeDialog.Dispose();
 		}
 
 		private void drawButtonColor(System.Drawing.Graphics g, System.Windows.Forms.Button button, Color color) 
@@ -728,6 +729,8 @@ namespace poprtpnl
 			System.Drawing.Pen pen2 = new System.Drawing.Pen(System.Drawing.Color.Gray, 1.0f);
 			System.Drawing.Rectangle rectangle2 = new System.Drawing.Rectangle(intLeft, intTop, width, height);
 			e.Graphics.DrawEllipse(pen2, rectangle2); 
+			pen1.Dispose();
+			pen2.Dispose();
 		}
 	}
 }
