@@ -64,10 +64,10 @@ namespace poprtpnl
 
 		protected override void Dispose( bool disposing )
 		{
-			// Runs whether or not disposing is true, so the frame list and background image are
-			// released even on the finalizer path.
-			m_frameCol.Clear();
-			if (m_backgroundImage != null) m_backgroundImage.Dispose();
+			// Only when disposing: on the finalizer path the frame list and background image may
+			// already be finalized.
+			if (disposing) m_frameCol.Clear();
+			if (disposing && m_backgroundImage != null) m_backgroundImage.Dispose();
 
 			if( disposing )
 			{
