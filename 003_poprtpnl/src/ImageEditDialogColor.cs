@@ -30,8 +30,9 @@ namespace poprtpnl
 		{
 			if( disposing) 
 			{
-				// imgBefore is created only in Load.
-				imgBefore.Dispose();
+				// Both previews are created only in Load; the after box keeps its preview also on OK.
+				if (imgBefore != null) imgBefore.Dispose();
+				if (leadAfter.LEADImage != null) leadAfter.LEADImage.Dispose();
 				if(components != null)
 				{
 					components.Dispose();
@@ -534,7 +535,8 @@ namespace poprtpnl
 			string strMethodName = "ImageEditDialogColor!changeEffect";
 			try 
 			{
-				if(this.imgAfter != null)
+				// On OK the preview stays shown in the after box until Dispose.
+				if(this.imgAfter != null && !bUpdateOriginal)
 					this.imgAfter.Dispose();
 				if (!bUpdateOriginal)
 				{

@@ -76,8 +76,9 @@ namespace poprtpnl
 		{
 			if( disposing )
 			{
-				// imgBefore is created in Load.
-				imgBefore.Dispose();
+				// Both previews are created in Load; the after box keeps its preview also on OK.
+				if (imgBefore != null) imgBefore.Dispose();
+				if (leadAfter.LEADImage != null) leadAfter.LEADImage.Dispose();
 				if(components != null)
 				{
 					components.Dispose();
@@ -438,8 +439,9 @@ namespace poprtpnl
 
 				int effectValue = tbrChange.Value;
 
-                // The previous result is released before a new image replaces it.
-                if(imgAfter != null)
+                // The previous result is released before a new image replaces it; on OK it stays
+                // shown in the after box until Dispose.
+                if(imgAfter != null && !bUpdateOriginal)
                     imgAfter.Dispose();
 
 				float scale;

@@ -57,7 +57,9 @@ namespace poprtpnl
 		{			
 			if( disposing )
 			{
-				imgBefore.Dispose();
+				// Both previews come from Load; the after box keeps its preview also on OK.
+				if (imgBefore != null) imgBefore.Dispose();
+				if (leadAfter.LEADImage != null) leadAfter.LEADImage.Dispose();
 				if(components != null)
 				{
 					components.Dispose();
@@ -412,9 +414,9 @@ namespace poprtpnl
 			string strFunctionName = "ImageEditDialogExposure!changeEffect";
 			try
 			{
-				// The previous preview is released before it is replaced; imgOriginal is only
-				// assigned here on OK, so it is not disposed by a preview.
-				if(this.imgAfter != null)
+				// The previous preview is released before another replaces it; on OK it stays
+				// shown in the after box until Dispose, and imgOriginal is never disposed here.
+				if(this.imgAfter != null && !bUpdateOriginal)
 				{
 					this.imgAfter.Dispose();
 				}

@@ -81,9 +81,9 @@ namespace poprtpnl
 		{
 			if( disposing )
 			{
-				// imgBefore is created in Load, so this call expects the form to have been loaded
-				// before it is disposed.
-				imgBefore.Dispose();
+				// Both previews are created in Load; the after box keeps its preview also on OK.
+				if (imgBefore != null) imgBefore.Dispose();
+				if (leadAfter.LEADImage != null) leadAfter.LEADImage.Dispose();
 				if (components != null)
 				{
 					components.Dispose();
@@ -545,9 +545,9 @@ namespace poprtpnl
 
 			try
 			{
-				// The previous preview is released before it is replaced; on the OK path this runs
-				// while imgAfter still holds the last preview clone, not the original.
-				if (imgAfter != null) imgAfter.Dispose();
+				// The previous preview is released before another replaces it; on the OK path it
+				// stays shown in the after box until Dispose.
+				if (imgAfter != null && !bUpdateOriginal) imgAfter.Dispose();
 
 				if (bUpdateOriginal == false)
 				{
