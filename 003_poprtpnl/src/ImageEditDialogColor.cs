@@ -611,6 +611,7 @@ namespace poprtpnl
 			{
 				System.Windows.Forms.MessageBox.Show("Failed to perform the required process. " + e.Message.ToString());
 				m_poErrLog.logError(strMethodName, e);
+				if (bUpdateOriginal) this.DialogResult = DialogResult.Cancel;
 			}
 		}
 		private void btnCancel_Click(object sender, System.EventArgs e)
@@ -624,7 +625,8 @@ namespace poprtpnl
 			// The wait cursor covers processing of the full-size image.
 			this.Cursor = Cursors.WaitCursor;
 			this.changeEffect(true);
-			this.DialogResult = DialogResult.OK;		
+			// changeEffect sets Cancel when processing the full-size image fails.
+			if (this.DialogResult != DialogResult.Cancel) this.DialogResult = DialogResult.OK;
 			this.Cursor = orgCursor;
 		}
 

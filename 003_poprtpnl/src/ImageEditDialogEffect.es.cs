@@ -562,6 +562,7 @@ namespace poprtpnl
 			{
 				MessageBox.Show("Failed to perform the required process. " + eErr.Message.ToString());
 				m_poErrLog.logError(strFunctionName, eErr);	
+				if(bUpdateOriginal) DialogResult = DialogResult.Cancel;
 			}
 		}
 
@@ -579,7 +580,8 @@ namespace poprtpnl
 			this.Cursor = Cursors.WaitCursor;
 
 			changeEffect(true);
-			DialogResult = DialogResult.OK;
+			// changeEffect sets Cancel when processing the full-size image fails.
+			if(DialogResult != DialogResult.Cancel) DialogResult = DialogResult.OK;
 			this.Cursor = currCursor;
 		}
 		#endregion

@@ -448,6 +448,7 @@ namespace poprtpnl
 			{
 				MessageBox.Show("Failed to perform the required process. " + objException.Message.ToString());
 				m_poErrLog.logError(strFunctionName, objException);
+				if (bUpdateOriginal) this.DialogResult = DialogResult.Cancel;
 			}
 		}
 
@@ -464,7 +465,8 @@ namespace poprtpnl
 			
 			changeEffect(true);
 			
-			this.DialogResult = DialogResult.OK;
+			// changeEffect sets Cancel when processing the full-size image fails.
+			if (this.DialogResult != DialogResult.Cancel) this.DialogResult = DialogResult.OK;
 			
 			this.Cursor = currentCursor;
 		}

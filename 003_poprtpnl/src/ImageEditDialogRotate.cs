@@ -588,6 +588,7 @@ namespace poprtpnl
 			{
 				MessageBox.Show("Failed to perform the required process. " + Ex.Message.ToString());
 				m_poErrLog.logError(strFunctionName, Ex);
+				if (bUpdateOriginal) DialogResult = DialogResult.Cancel;
 			}
 		}
 
@@ -602,7 +603,8 @@ namespace poprtpnl
 			this.Cursor = Cursors.WaitCursor;
 
 			changeEffect(true);
-			DialogResult = DialogResult.OK;
+			// changeEffect sets Cancel when processing the full-size image fails.
+			if (DialogResult != DialogResult.Cancel) DialogResult = DialogResult.OK;
 
 			// The cursor is restored only if changeEffect returns, and it catches its own
 			// exceptions.
