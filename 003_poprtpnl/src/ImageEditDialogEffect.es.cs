@@ -663,7 +663,7 @@ namespace poprtpnl
 				cboChangeType.Items.Add("Lower Left");
 				cboChangeType.Items.Add("Lower Right");
 				cboChangeType.Items.Add("Right");
-				cboChangeType.Text = "East";
+				cboChangeType.Text = "Left";
 				cboChangeType.Visible = true;
 				lblChangeType.Visible = true;
 			}
