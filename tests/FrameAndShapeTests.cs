@@ -1,18 +1,27 @@
 using System.Drawing;
+using System.IO;
 using Xunit;
 using static TestKit;
 
 public class FrameAndShapeTests
 {
 	// The print image of a panel whose 300x200 picture is red in its top left quarter and blue elsewhere:
-	// with neither frame nor shape, in the frame chosen for it, or cut by the shape chosen for it.
+	// with neither frame nor shape, in the frame chosen for it, or cut by the shape chosen for it; also after a
+	// file that is no picture was loaded over it.
 	[Theory]
 	[InlineData("Neither")]
+	[InlineData("Unreadable")]
 	[InlineData("Frame")]
 	[InlineData("Shape")]
 	public void PanelPrintImageShowsThePictureUprightInItsFrameOrShape(string strAround)
 	{
 		poprtpnl.poprtpnl panel = ImagePanel(Color.Red, Color.Blue);
+		if (strAround == "Unreadable")
+		{
+			string strBroken = Path.Combine(Folder(), "broken.jpg");
+			File.WriteAllText(strBroken, "no picture");
+			panel.loadImage(strBroken);
+		}
 		if (strAround == "Frame")
 		{
 			// What addFrameFromTemplate stores after OK on a black frame 10 pixels wide.

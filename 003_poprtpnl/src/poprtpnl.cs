@@ -384,12 +384,9 @@ namespace poprtpnl
                     return;
                 }
                 string strFileType = getFileNameExt(m_strImagePath);
-                // The old image is released before it is replaced. If loading then fails,
-                // leadimageCurrent still refers to the disposed image.
-                if (leadimageCurrent != null)
-                {
-                    leadimageCurrent.Dispose();
-                }
+                // The old image is released once the new one has loaded. If loading fails,
+                // leadimageCurrent keeps the old image.
+                LEAD.Drawing.Image imgOld = leadimageCurrent;
 
                 // LEAD.Drawing.Image does not read the transparent indicator correctly.
                 // therefore, use system.Drawing.Image to read gif and convert to jpg
@@ -412,6 +409,10 @@ namespace poprtpnl
                 else
                 {
                     leadimageCurrent = LEAD.Drawing.Image.FromFile(m_strImagePath);
+                }
+                if (imgOld != null)
+                {
+                    imgOld.Dispose();
                 }
                 refreshLTImage();
                 lnkAddImage.Visible = false;
