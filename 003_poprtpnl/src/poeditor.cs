@@ -1172,9 +1172,9 @@ namespace poprtpnl
 							Rectangle rubberbandRect = RubberBand.UnmangleRectangle(e.Rectangle);
 							this.m_rectSelection = this.convertToImageRectangle(rubberbandRect);
 							picMain.Refresh();
-							// A drag that has collapsed to zero or negative size is cancelled
-							// while still tracking.
-							if(e.Rectangle.Height<=0 || e.Rectangle.Width<=0)
+							// A drag that has collapsed to zero size is cancelled while still
+							// tracking; one made up or to the left goes on.
+							if(rubberbandRect.Height<=0 || rubberbandRect.Width<=0)
 							{
 								picMain.RubberBand.Cancel();
 							}
