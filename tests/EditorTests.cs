@@ -50,11 +50,12 @@ public class EditorTests
 	}
 
 	[Fact]
-	public void CropSelectionShowsTheRotatedPictureInGray()
+	public void CropSelectionShowsTheRotatedPictureInGrayAlsoAfterCropAndUndo()
 	{
-		// In the editor: Rotate 90 degrees with "Resize Canvas to Fit", OK; Crop, select the bottom half.
+		// In the editor: Rotate 90 degrees with "Resize Canvas to Fit", OK; Crop, select the bottom half;
+		// crop it, Undo, select the bottom half again (Crop is still on).
 		poprtpnl.poprtpnl panel = ImagePanel(Color.Red, Color.Blue);
-		Bitmap shown = null;
+		Bitmap shown = null, shownAfterUndo = null;
 		WithDialog(delegate(poprtpnl.poeditor f) {
 			Control pic = Find(f, "picMain");
 			WithDialog(delegate(poprtpnl.ImageEditDialogRotate dlg) {
@@ -65,13 +66,20 @@ public class EditorTests
 			Click(f, "btnCrop");
 			Drag(pic, 1, pic.Height / 2 + 3, pic.Width - 1, pic.Height - 1);
 			shown = new Bitmap(((LEAD.Windows.Forms.PictureBox)pic).LEADImage.ToImage());
+			Click(f, "btnCropImage");
+			Click(f, "btnUndo");
+			Drag(pic, 1, pic.Height / 2 + 3, pic.Width - 1, pic.Height - 1);
+			shownAfterUndo = new Bitmap(((LEAD.Windows.Forms.PictureBox)pic).LEADImage.ToImage());
 			Click(f, "btnCancel");
 		}, delegate { panel.editImageText(); });
 
-		Assert.Equal(new Size(200, 300), shown.Size);
-		Color redGray = shown.GetPixel(180, 20), blueGray = shown.GetPixel(20, 20);	// red is now at the top right
-		Assert.True(redGray.R == redGray.G && redGray.G == redGray.B && redGray.R > blueGray.R, redGray + " " + blueGray);
-		Assert.Equal(Color.Blue.ToArgb(), shown.GetPixel(20, 280).ToArgb());	// the selection keeps its colour
+		foreach (Bitmap b in new Bitmap[] { shown, shownAfterUndo })
+		{
+			Assert.Equal(new Size(200, 300), b.Size);
+			Color redGray = b.GetPixel(180, 20), blueGray = b.GetPixel(20, 20);	// red is now at the top right
+			Assert.True(redGray.R == redGray.G && redGray.G == redGray.B && redGray.R > blueGray.R, redGray + " " + blueGray);
+			Assert.Equal(Color.Blue.ToArgb(), b.GetPixel(20, 280).ToArgb());	// the selection keeps its colour
+		}
 	}
 
 	// Its left-to-right button is pressed in the editor test above.

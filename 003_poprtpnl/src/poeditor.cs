@@ -861,6 +861,11 @@ namespace poprtpnl
 					// disposed here, and the undo copy stays valid because it is a separate clone.
 					m_CurrentImage=dlg.imgOriginal;
 					picMain.LEADImage=m_CurrentImage;
+					// A selection still on gets a backdrop of the flipped picture.
+					if(m_bDrawRubberband)
+					{
+						this.startRubberBand();
+					}
 				}
 				dlg.Dispose();
 		}
@@ -1363,6 +1368,11 @@ namespace poprtpnl
 				m_CurrentImage =  CloneImage(m_imageUndo);
 				picMain.LEADImage = m_CurrentImage;
 				this.SelectMenuItemByMenuName(m_strZoom);
+				// A selection still on gets a backdrop of the undone picture.
+				if(m_bDrawRubberband)
+				{
+					this.startRubberBand();
+				}
 				this.btnUndo.Enabled = false;
 			}
 			catch(Exception ex)
