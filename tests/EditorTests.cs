@@ -82,6 +82,28 @@ public class EditorTests
 		}
 	}
 
+	[Fact]
+	public void SecondRedEyeFixChangesOnlyItsOwnSelection()
+	{
+		// In the editor on an all red picture: Red Eye, select round the top left corner, fix; the top right, fix.
+		poprtpnl.poprtpnl panel = ImagePanel(Color.Red, Color.Red);
+		Bitmap fixedTwice = null;
+		WithDialog(delegate(poprtpnl.poeditor f) {
+			Control pic = Find(f, "picMain");
+			Click(f, "btnRedEye");
+			Drag(pic, 1, 1, pic.Width / 5, pic.Height / 5);
+			Click(f, "btnFixRedEye");
+			Drag(pic, pic.Width * 4 / 5, 1, pic.Width - 1, pic.Height / 5);
+			Click(f, "btnFixRedEye");
+			fixedTwice = new Bitmap(f.m_CurrentImage.ToImage());
+			Click(f, "btnCancel");
+		}, delegate { panel.editImageText(); });
+
+		Assert.Equal(Color.Black.ToArgb(), fixedTwice.GetPixel(30, 20).ToArgb());
+		Assert.Equal(Color.Black.ToArgb(), fixedTwice.GetPixel(270, 20).ToArgb());
+		Assert.Equal(Color.Red.ToArgb(), fixedTwice.GetPixel(150, 150).ToArgb());
+	}
+
 	// Its left-to-right button is pressed in the editor test above.
 	[Fact]
 	public void FlipDialogTurnsThePictureUpsideDownOnOK()

@@ -1417,10 +1417,9 @@ namespace poprtpnl
 					LEAD.Drawing.Drawing2D.RegionXForm.Default(image.ViewPerspective));
 
 				imgProc.RemoveRedEye(image, removeColor, 140, 100);
-				// Merging an empty region clears the working region, so later processing again
-				// covers the whole image.
-				image.AddRegion(new System.Drawing.Region(), LEAD.Drawing.Drawing2D.RegionCombineMode.Union,
-					LEAD.Drawing.Drawing2D.RegionXForm.Default(image.ViewPerspective));
+				// Emptying the working region lets later processing again cover the whole image
+				// and the next fix start with its own selection alone.
+				image.MakeRegionEmpty();
 
 				picMain.LEADImage = m_CurrentImage;
 				this.cancelRubberband();

@@ -137,23 +137,18 @@ namespace LEAD.Drawing
 			}
 		}
 
-		// Union is the one mode callers use. A region that covers the whole image is dropped, so
-		// the next region added starts afresh; poeditor merges new Region() (infinite) to end a
-		// red-eye fix.
+		// Union is the one mode callers use.
 		public void AddRegion(Region add, Drawing2D.RegionCombineMode mode, Drawing2D.RegionXForm xform)
 		{
 			if (region == null) region = add.Clone();
 			else region.Union(add);
-			using (Graphics g = Graphics.FromImage(bmp))
-			using (Region rest = new Region(new Rectangle(0, 0, Width, Height)))
-			{
-				rest.Exclude(region);
-				if (rest.IsEmpty(g))
-				{
-					region.Dispose();
-					region = null;
-				}
-			}
+		}
+
+		// Removes the region, so processing again covers the whole image.
+		public void MakeRegionEmpty()
+		{
+			if (region != null) region.Dispose();
+			region = null;
 		}
 	}
 }
