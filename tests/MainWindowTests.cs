@@ -191,8 +191,13 @@ public class MainWindowTests : IDisposable
 		FillPanels((poprtpage.poprtpage)f.m_alPages[1], strPicture, "Second");
 		Assert.True(f.isProjectChanged());
 		string strProject = Path.Combine(Folder(), "album.xml");
+		// A folder where the first page's picture would go, so that picture cannot be written and its name is not kept.
+		poprtpage.poprtpage first = (poprtpage.poprtpage)f.m_alPages[0];
+		int iFirstImage = PanelIndex(first, "Image");
+		Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(strProject), "album_images", "p1_" + (iFirstImage + 1) + ".jpg"));
 		f.saveProjectFile(strProject);
 		Assert.False(f.isProjectChanged());
+		Assert.Equal("", ((poprtpnl.poprtpnl)first.pnlMain.Controls[iFirstImage]).m_ImageEdit.m_strImageFile);
 
 		// Each panel's picture is kept upright as a JPEG beside the project, named for its page and place.
 		poprtpage.poprtpage page = (poprtpage.poprtpage)f.m_alPages[1];

@@ -1295,8 +1295,10 @@ public void savePanelImage(string strProjectFileName, string strPanelName)
 		strImageFile = strImageFolder + strPanelName + "." + strPanelFileExt;
 		// create all directories and subdirectories in the specified path unless they already exist
 		System.IO.Directory.CreateDirectory(strProjectFilePath + strImageFolder);
-		saveImageFile(strProjectFilePath + strImageFile);
-		m_ImageEdit.m_strImageFile    = strImageFile;
+		if (saveImageFile(strProjectFilePath + strImageFile))
+		{
+			m_ImageEdit.m_strImageFile    = strImageFile;
+		}
 	}
 	catch(System.Exception excep)
 	{
@@ -1340,10 +1342,10 @@ private bool seperateFilePath(string sFile, ref string sPath, ref string sFileNa
 	}
 }
 /// <summary>
-/// Writes leadimageCurrent with fixed codec settings. Errors are only logged, so the caller still
-/// records the file name after a failed write.
+/// Writes leadimageCurrent with fixed codec settings. Errors are logged and false is returned, so
+/// the caller records the file name only after a write that succeeded.
 /// </summary>
-private void saveImageFile(string strImageFile)
+private bool saveImageFile(string strImageFile)
 {
 	string strProc = "poprtpnl!saveImageFile";
 	try
@@ -1351,10 +1353,12 @@ private void saveImageFile(string strImageFile)
 		Codecs codImg = new Codecs();
 		codImg.SetSaveQFactor((Codecs.QFactorConstants)(-10), 2);
 		codImg.Save(leadimageCurrent, strImageFile, (LEAD.Drawing.Imaging.ImageFormat)98, (LEAD.Drawing.Imaging.PixelFormat)137229, (Codecs.SaveModifyConstants)(0));
+		return true;
 	}
 	catch(System.Exception excep)
 	{
 		m_poErrLog.logError( strProc, excep);
+		return false;
 	}
 }
 
