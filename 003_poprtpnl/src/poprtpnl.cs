@@ -347,6 +347,7 @@ namespace poprtpnl
                 rect.Inflate(5, 5);
                 ControlPaint.DrawGrabHandle(g, rect, true, true);
                 p.Dispose();
+                g.Dispose();
             }
             catch (System.Exception excep)
             {
@@ -395,8 +396,10 @@ namespace poprtpnl
                     // The GIF is read with System.Drawing and saved as JPEG, and LEADTOOLS loads
                     // that copy. Per the note above, this avoids LEADTOOLS misreading GIF
                     // transparency. The JPEG has no alpha, so transparent areas are flattened.
-                    System.Drawing.Image img = System.Drawing.Image.FromFile(m_strImagePath);
-                    img.Save(strTempFileName, ImageFormat.Jpeg);
+                    using (System.Drawing.Image img = System.Drawing.Image.FromFile(m_strImagePath))
+                    {
+                        img.Save(strTempFileName, ImageFormat.Jpeg);
+                    }
                     // The temp file is deleted straight after loading, so the LEAD image must not
                     // need the file afterwards.
                     leadimageCurrent = LEAD.Drawing.Image.FromFile(strTempFileName);
@@ -404,7 +407,6 @@ namespace poprtpnl
                     {
                         File.Delete(strTempFileName);
                     }
-                    img.Dispose();
                 }
                 else
                 {
@@ -514,11 +516,11 @@ namespace poprtpnl
                     , intWidth
                     , intHeight);
 
-                // A zero-sized result would make the resize fail, so the original image itself is
-                // returned, not a clone. The clone made above is not used on this path.
+                // A zero-sized result would make the resize fail, so the clone made above is
+                // returned unresized; the caller still owns a copy, never the original image.
                 if (intWidth == 0 || intHeight == 0)
                 {
-                    return img;
+                    return imgDisplay;
                 }
                 Size imgSize = new Size(intWidth, intHeight);
                 ImageProcessing imgIP = new ImageProcessing();
@@ -868,6 +870,7 @@ namespace poprtpnl
                     // pbxMain_Paint.
                     Graphics g = this.pbxMain.CreateGraphics();
                     m_popText.drawText(g, rectF, this.dblZoom);
+                    g.Dispose();
                 }
                 tDlg.Dispose();
             }
@@ -1072,7 +1075,11 @@ namespace poprtpnl
                         // White in the frame image becomes transparent, so the picture shows
                         // through its inside. A white frame colour would also be made transparent.
                         Color colorTrans = System.Drawing.Color.White;
-                        // The previous m_bmpFrame is replaced without being disposed.
+                        // The previous m_bmpFrame is released before it is replaced.
+                        if (this.m_bmpFrame != null)
+                        {
+                            this.m_bmpFrame.Dispose();
+                        }
                         this.m_bmpFrame = new Bitmap(imgFrame);
                         this.m_bmpFrame.MakeTransparent(colorTrans);
                         imgFrame.Dispose();
