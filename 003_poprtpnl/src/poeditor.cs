@@ -51,7 +51,7 @@ namespace poprtpnl
 		private poButton btnCancel;
 		private poButton btnCropImage;
 		private poButton btnFixRedEye;
-		private static ResourceManager rm;
+		private static ResourceManager rm = new ResourceManager(typeof(poeditor));
 		private System.Windows.Forms.PictureBox pictureBox3;
 		private System.Windows.Forms.PictureBox pictureBox2;
 		private poButton btnFlip;
@@ -1101,6 +1101,10 @@ namespace poprtpnl
 				// The gray background must be rebuilt after a trim. The rubberband preview
 				// combines it with the current image at the same coordinates, so both images need
 				// the same size.
+				if(m_CurrentImageBgGray != null)
+				{
+					m_CurrentImageBgGray.Dispose();
+				}
 				m_CurrentImageBgGray = getBackgroundGrayImage(m_CurrentImage);
 
 				this.cancelRubberband();
@@ -1292,6 +1296,7 @@ namespace poprtpnl
 					g.DrawEllipse(whitePen, rect);
 				}
 
+				whitePen.Dispose();
 				whitePen = new Pen(Color.Gray,zoomedPenWidth);
 				whitePen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
 				if(m_RubberbandFormat == RubberbandFormat.RectangleFormat)
