@@ -47,7 +47,7 @@ namespace poprtpnl
             for (int i = 0; i < lst.Count; i++)
             {
                 // Returns the first match. With no match, the result is an empty string.
-                return lst[i].InnerXml;
+                return lst[i].InnerText;
             }
             return "";
         }        

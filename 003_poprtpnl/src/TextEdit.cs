@@ -70,6 +70,11 @@ namespace poprtpnl
 				SolidBrush brush = new SolidBrush(fontColor);
 				
 				g.DrawString(strTest, font, brush, drawRect, stringFormat);
+				brush.Dispose();
+				pen.Dispose();
+				brushFill.Dispose();
+				font.Dispose();
+				stringFormat.Dispose();
 
 			}
 			catch(System.StackOverflowException e)
