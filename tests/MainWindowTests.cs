@@ -81,16 +81,36 @@ public class MainWindowTests : IDisposable
 	[Fact]
 	public void ExplorerTreeLeadsFromTheDriveDownToAPictureFolder()
 	{
-		string strFolder = Folder();
+		string strFolder = Path.GetDirectoryName(Picture(Color.Red, Color.Red));
 		DranoRenPrint.poExplorer explorer = new DranoRenPrint.poExplorer();
-		TreeNode node = new TreeNode("/");
-		node.Tag = "/";
+		TreeNode drive = new TreeNode("/"), node = drive;
+		drive.Tag = "/";
 		foreach (string strPart in strFolder.Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
 		{
 			explorer.FillFoldersInTree(node);
 			node = node.Nodes.Cast<TreeNode>().First(n => n.Text == strPart);
 		}
 		Assert.Equal(strFolder, node.Tag);
+
+		// The folder, opened before any click, keeps its empty placeholder child. After a click that child, then
+		// the folder and at once Local Computer are selected: the folder's picture fills the list, with controls
+		// touched on their own thread only.
+		explorer.Show();
+		TreeView tvw = (TreeView)Find(explorer, "tvw");
+		tvw.Nodes.Add(drive);
+		node.Nodes[0].EnsureVisible();
+		Raise(tvw, "Click", EventArgs.Empty);
+		Control.CheckForIllegalCrossThreadCalls = true;
+		foreach (TreeNode selected in new TreeNode[] { node.Nodes[0], node, tvw.Nodes[0].Nodes.Cast<TreeNode>().Last() })
+			tvw.SelectedNode = selected;
+		Control list = Find(explorer, "polstvw1").Controls[0];
+		for (int i = 0; i < 40 && list.Controls.Count == 0; i++)
+		{
+			System.Threading.Thread.Sleep(50);
+			Application.DoEvents();
+		}
+		Control.CheckForIllegalCrossThreadCalls = false;
+		Assert.Equal(1, list.Controls.Count);
 		explorer.Dispose();
 	}
 

@@ -21,6 +21,8 @@ namespace DranoRenPrint
 		/// it.
 		/// </summary>
 		private System.Threading.Thread m_threadOpenFolder;
+		// The selected folder's path, read on the UI thread for the worker.
+		private string m_strOpenFolderPath;
 		private poUtils.poConstants m_poConstant = new poUtils.poConstants();
 		private System.ComponentModel.IContainer components;
 		private System.Windows.Forms.TreeNode openedNode;
@@ -283,11 +285,11 @@ namespace DranoRenPrint
 				return;
 			m_bUserClicked = true;
 
-			// Every node built here carries its folder path as a string Tag. The "Local Computer"
-			// node carries that text instead.
-			string nodeTag = tvw.SelectedNode.Tag.ToString();
 			try
 			{
+				// Every folder node carries its folder path as a string Tag. The "Local Computer"
+				// node carries that text instead; an empty placeholder child has none.
+				string nodeTag = tvw.SelectedNode.Tag.ToString();
 
 				// "Local Computer" is not a folder, so selecting it loads no images.
 				if (nodeTag != "Local Computer") 
@@ -301,6 +303,7 @@ namespace DranoRenPrint
 						if (m_threadOpenFolder.IsAlive == true)
 							m_threadOpenFolder.Abort();
 					}
+					m_strOpenFolderPath = nodeTag;
 					m_threadOpenFolder = new Thread(new ThreadStart(openFolderForImageThread));
 					m_threadOpenFolder.Start();
 				}
@@ -313,10 +316,13 @@ namespace DranoRenPrint
 
 		private void openFolderForImageThread()
 		{
-			// This runs on the worker thread and reads whichever node is selected when it starts.
-			string path = tvw.SelectedNode.Tag.ToString();
-			OpenFolderForImages(polstvw1,path);
+			// This runs on the worker thread. The path was read from the tree on the UI thread at
+			// selection, and the list and cursor are changed on the UI thread through Invoke.
+			string path = m_strOpenFolderPath;
+			OpenFolderDelegate d = new OpenFolderDelegate(OpenFolderForImages);
+			this.Invoke(d, new object[] {polstvw1, path});
 		}
+		private delegate void OpenFolderDelegate(poImageUtils.polstvw polstvw1, string address);
 
 		public void resumeAddImageThread()
 		{

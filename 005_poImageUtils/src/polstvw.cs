@@ -272,6 +272,8 @@ namespace poImageUtils
 		/// <param name="strFolderPath">folder path</param>
 		public void addImagesByFolder(string strFolderPath)
 		{
+			// A loader still adding another folder is stopped, so two folders never feed the list.
+			stopAddImageThread();
 			m_strFolderPath = strFolderPath;
 			oThread = new Thread(new ThreadStart(this.addImagesByFolderThread));
 			oThread.Start();
