@@ -115,6 +115,24 @@ public class MainWindowTests : IDisposable
 	}
 
 	[Fact]
+	public void ExplorersImageListAtItsFirstSizeShowsAPictureByItsFileNameAndFreesWhatItDrops()
+	{
+		string strPicture = Picture(Color.Red, Color.Red);
+		poImageUtils.polstvw list = new poImageUtils.polstvw();
+		list.addImage(@"pictures\picture.png", strPicture);
+		poImageUtils.potnvw thumb = (poImageUtils.potnvw)list.Controls[0].Controls[0];
+		Assert.Equal("picture.png", Find(thumb, "lblImageName").Text);
+
+		// Loading the picture again drops the thumbnail shown before; emptying the list drops the thumb.
+		Image shown = ((PictureBox)Find(thumb, "pbxThumbnail")).Image;
+		thumb.loadImage(strPicture);
+		Assert.Throws<ArgumentException>(() => shown.Width);
+		list.removeAllImages();
+		Assert.True(thumb.IsDisposed);
+		list.Dispose();
+	}
+
+	[Fact]
 	public void PanelCommandsAddPanelsAndDeleteKeyRemovesTheSelectedOne()
 	{
 		DranoRenPrint.MainForm f = Window("letter-portrait-two-photos");

@@ -108,13 +108,13 @@ namespace poImageUtils
                     lblImageName.Height = 0;
                 else
                 {
-                    // Names longer than 23 characters are cut to their first 20 characters plus
-                    // "...", which keeps the text at 23 characters or fewer. The full name stays
-                    // available in the tooltips.
-                    if (m_strImageName.Length > MAXFILENAMETOSHOW)
-                        lblImageName.Text = m_strImageName.Substring(0, 20) + "...";
+                    // The label shows the name without its folder. Names longer than 23 characters
+                    // are cut to their first 20 characters plus "...", which keeps the text at 23
+                    // characters or fewer. The full name stays available in the tooltips.
+                    if (m_strShortImageName.Length > MAXFILENAMETOSHOW)
+                        lblImageName.Text = m_strShortImageName.Substring(0, 20) + "...";
                     else
-                        lblImageName.Text = m_strImageName;
+                        lblImageName.Text = m_strShortImageName;
 
                     toolTip1.SetToolTip(this.lblImageName, m_strImageName);
                     toolTip1.SetToolTip(this.pbxThumbnail, m_strImageName);
@@ -206,6 +206,9 @@ namespace poImageUtils
                 {
                     components.Dispose();
                 }
+                // The thumbnail made by refreshLTImage is this tile's own.
+                if (pbxThumbnail.Image != null)
+                    pbxThumbnail.Image.Dispose();
             }
             base.Dispose(disposing);
         }
@@ -474,7 +477,8 @@ namespace poImageUtils
                     // When no stamp can be produced, the file is opened in full with
                     // System.Drawing as a fallback.
                     if (bLoaded)
-                        bmp = new System.Drawing.Bitmap(stamp.ToImage());
+                        using (System.Drawing.Image stampImage = stamp.ToImage())
+                            bmp = new System.Drawing.Bitmap(stampImage);
                     else
                         bmp = new System.Drawing.Bitmap(m_strImagePath);
 
@@ -515,7 +519,12 @@ namespace poImageUtils
 
                 pbxThumbnail.SizeMode = PictureBoxSizeMode.CenterImage;
 
+                System.Drawing.Image oldImage = pbxThumbnail.Image;
                 pbxThumbnail.Image = bmp.GetThumbnailImage(imgWidth, imgHeight, myCallback, IntPtr.Zero);
+                // The picture shown before and the loaded file's bitmap are no longer used.
+                if (oldImage != null)
+                    oldImage.Dispose();
+                bmp.Dispose();
                 pbxThumbnail.Top = pbxThumbnail.Top + y;
                 pbxThumbnail.Left = pbxThumbnail.Left + x;
             }

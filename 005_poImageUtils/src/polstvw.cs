@@ -123,8 +123,8 @@ namespace poImageUtils
 			// 
 			this.Name = "polstvw";
 			this.Load += new System.EventHandler(this.polstvw_Load);
-			this.Size = new System.Drawing.Size(416, 264);
 			this.Resize += new System.EventHandler(this.polstvw_Resize);
+			this.Size = new System.Drawing.Size(416, 264);
 			this.ResumeLayout(false);
 		}
 
@@ -398,7 +398,9 @@ namespace poImageUtils
 		public void removeAllImages()
 		{
 			// The count is reset together with clearing, so the next image starts again at the
-			// top-left.
+			// top-left. The removed thumbs are disposed, with their handles and pictures.
+			for (int i = this.pnlListView.Controls.Count - 1; i >= 0; i--)
+				this.pnlListView.Controls[i].Dispose();
 			this.pnlListView.Controls.Clear();
 			m_lngTNCount = 0;
 			m_iCurrentFocusedTNIndex = -1;
