@@ -83,12 +83,13 @@ namespace poImageUtils
         {
             m_bShowTitle = bShowTitle;
             m_strTitle = strTitle;
-            // When the title is hidden, its label height becomes 0. Showing it again sets only the
-            // text, so the height stays 0.
+            // When the title is hidden, its label height becomes 0. Showing it again gives back
+            // the label's designed height of 16.
             if (!m_bShowTitle)
                 lblThumbTitle.Height = 0;
             else
             {
+                lblThumbTitle.Height = 16;
                 lblThumbTitle.Text = m_strTitle;
             }
         }
@@ -108,9 +109,11 @@ namespace poImageUtils
                     lblImageName.Height = 0;
                 else
                 {
-                    // The label shows the name without its folder. Names longer than 23 characters
-                    // are cut to their first 20 characters plus "...", which keeps the text at 23
-                    // characters or fewer. The full name stays available in the tooltips.
+                    // The label, back at its designed height of 16 if it was hidden, shows the name
+                    // without its folder. Names longer than 23 characters are cut to their first 20
+                    // characters plus "...", which keeps the text at 23 characters or fewer. The
+                    // full name stays available in the tooltips.
+                    lblImageName.Height = 16;
                     if (m_strShortImageName.Length > MAXFILENAMETOSHOW)
                         lblImageName.Text = m_strShortImageName.Substring(0, 20) + "...";
                     else
@@ -129,10 +132,10 @@ namespace poImageUtils
 
         private string getFileNameWithoutPath(string sFile)
         {
-            // A backslash at index 0 stops the loop because the condition is i > 0, so names with
-            // a leading backslash keep all of their path.
+            // Everything up to the last backslash is dropped, a leading one (a network share path)
+            // too.
             int i = sFile.IndexOf("\\");
-            while (i > 0)
+            while (i >= 0)
             {
                 sFile = sFile.Substring(i + 1, sFile.Length - i - 1);
                 i = sFile.IndexOf("\\");
@@ -176,6 +179,8 @@ namespace poImageUtils
 
                 // Draw the rectangle to the screen.
                 formGraphics.DrawRectangle(myPen, myRectangle);
+                myPen.Dispose();
+                formGraphics.Dispose();
             }
             catch (Exception ex)
             {

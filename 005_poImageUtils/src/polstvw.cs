@@ -338,9 +338,8 @@ namespace poImageUtils
 		public void addImagesByXMLElement(System.Xml.XmlElement elemPageStyles)
 		{
 			m_elemPageStyles = elemPageStyles;
-			// This local thread hides the field, so stop, suspend and resume do not affect the XML
-			// loader.
-			Thread oThread = new Thread(new ThreadStart(this.addImagesByXMLElementThread));
+			// The XML loader is kept in the field, so stop, suspend, resume and Dispose reach it too.
+			oThread = new Thread(new ThreadStart(this.addImagesByXMLElementThread));
 			oThread.Start();
 		}
 
@@ -353,8 +352,11 @@ namespace poImageUtils
 				string strImagePath = "";
 				for(int i = 0; i < m_elemPageStyles.ChildNodes.Count; i++)
 				{
-					// Every child node must have Name and ImageFile attributes; a missing one
-					// throws, and that stops the whole remaining list, not just that entry.
+					// A child without Name and ImageFile attributes (a comment, text or incomplete
+					// entry) is skipped, so the rest of the list is still added.
+					System.Xml.XmlAttributeCollection attributes = m_elemPageStyles.ChildNodes.Item(i).Attributes;
+					if (attributes == null || attributes["Name"] == null || attributes["ImageFile"] == null)
+						continue;
 					strImageName = m_elemPageStyles.ChildNodes.Item(i).Attributes["Name"].Value.ToString();
 					strImagePath = m_elemPageStyles.ChildNodes.Item(i).Attributes["ImageFile"].Value.ToString();
 		
