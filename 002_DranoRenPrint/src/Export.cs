@@ -411,6 +411,7 @@ namespace DranoRenPrint
 			{
 				txtFileName.Text = dlg.FileName;
 			}
+			dlg.Dispose();
 		}
 
 		/// <summary>

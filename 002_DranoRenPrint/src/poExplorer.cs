@@ -373,6 +373,7 @@ namespace DranoRenPrint
 						FillFoldersInTree(Personal);
 					}
 					Desktop.Expand();
+					RegistryKey.Close();
 				}
 
 				System.Windows.Forms.TreeNode NodeComputer	= new System.Windows.Forms.TreeNode("Local Computer",0,0);
