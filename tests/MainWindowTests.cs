@@ -58,6 +58,24 @@ public class MainWindowTests : IDisposable
 	}
 
 	[Fact]
+	public void TemplateListNotYetSizedGetsItsTilesAndAFrameEntryReportsItsImage()
+	{
+		poPrintUtils.poprttpllst list = new poPrintUtils.poprttpllst();
+		list.loadTemplateInFolder(Application.StartupPath + "\\templates");
+		Control.ControlCollection tiles = list.Controls[0].Controls;
+		Assert.Equal(3, tiles.Count);
+		Assert.Equal(new Point(2, 184), tiles[1].Location);
+
+		string strFrames = Path.Combine(Folder(), "frames.xml"), strImage = "backgrounds\\Letter\\Portrait\\1_Cream.jpg";
+		File.WriteAllText(strFrames, "<Frames><Frame Name=\"Cream\" ImageFile=\"" + strImage + "\"/></Frames>");
+		list.clearControl();
+		list.loadTemplateFromXMLFile(strFrames);
+		list.OnSelectTemplate(tiles[0], EventArgs.Empty);
+		Assert.Equal(Application.StartupPath + "\\" + strImage, list.m_strTemplateFileSelected);
+		list.Dispose();
+	}
+
+	[Fact]
 	public void AddImageLinkShowsTheKeptExplorerAndPutsThePickedPictureInThePanel()
 	{
 		DranoRenPrint.MainForm f = Window("letter-portrait-photo-caption");

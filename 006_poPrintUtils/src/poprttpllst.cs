@@ -139,8 +139,9 @@ namespace poPrintUtils
 				// running count.
 				m_lngTNCount = pnlListView.Controls.Count;
 				// m_iImageCountPerRow is set only in the Resize handler. Before the first resize,
-				// or when the panel is narrower than one thumbnail, it is zero, so the modulo
-				// throws, the catch logs it and no thumbnail is added.
+				// or when the panel is narrower than one thumbnail, it is zero; one per row is
+				// taken then.
+				m_iImageCountPerRow = Math.Max(m_iImageCountPerRow, 1);
 				if (m_lngTNCount % m_iImageCountPerRow == 0) {
 					pLoca.X = m_iPicPadding;
 				} else {
@@ -209,8 +210,8 @@ namespace poPrintUtils
 				while (reader.Read()) {
 					if (reader.NodeType == XmlNodeType.Element
 						&&reader.Name == "Frame") {
-						// strFileFullPath is kept across Frame elements, so a Frame with no
-						// ImageFile attribute reuses the previous frame's path.
+						// A Frame with no ImageFile attribute has no path and gets no thumbnail.
+						strFileFullPath = "";
 						while (reader.MoveToNextAttribute()) {
 							if(reader.Name.ToUpper() == "NAME") {
 								string sName = reader.Value;
@@ -224,7 +225,8 @@ namespace poPrintUtils
 						}
 						// Only entries whose image file exists get a thumbnail.
 						if(File.Exists(strFileFullPath)) {
-							this.addImage(strFileFullPath);
+							m_strPrintPageTemplateFile = strFileFullPath;
+							this.addImage("Frame");
 						}
 					}
 				}  
