@@ -201,9 +201,10 @@ namespace poPrintUtils
 		}
 		public void loadTemplateFromXMLFile(string strXMLFile) {
 			string sSubName="poprttpllst!loadTemplateFromXMLFile";
+			XmlTextReader reader = null;
 			try {
 				string strFileFullPath = "";
-				XmlTextReader reader = new XmlTextReader (strXMLFile);
+				reader = new XmlTextReader (strXMLFile);
 				// With no resolver, the reader fetches no external resources the file refers to.
 				reader.XmlResolver = null;
 				reader.MoveToContent();
@@ -232,12 +233,17 @@ namespace poPrintUtils
 				}  
 			} catch(Exception e) {
 				m_poErrLog.logError(sSubName, e);
+			} finally {
+				if (reader != null) {
+					reader.Close();
+				}
 			}
 		}
 		public void loadFrameTemplateFromXMLFile(string strXMLFile) {
 			string sSubName="poprttpllst!loadFrameTemplateFromXMLFile";
+			XmlTextReader reader = null;
 			try {
-				XmlTextReader reader = new XmlTextReader (strXMLFile);
+				reader = new XmlTextReader (strXMLFile);
 				reader.XmlResolver = null;
 				reader.MoveToContent();
 				while (reader.Read()) {
@@ -260,10 +266,17 @@ namespace poPrintUtils
 				}  
 			} catch(Exception e) {
 				m_poErrLog.logError(sSubName, e);
+			} finally {
+				if (reader != null) {
+					reader.Close();
+				}
 			}
 		}
 		public void clearControl() {
 			// After clearing, the next thumbnail gets index 0 and is placed at the top left again.
+			for (int i = pnlListView.Controls.Count - 1; i >= 0; i--) {
+				pnlListView.Controls[i].Dispose();
+			}
 			pnlListView.Controls.Clear();
 		}
 		public void OnSelectTemplate(object sender, System.EventArgs e) {
