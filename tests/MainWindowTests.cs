@@ -76,6 +76,35 @@ public class MainWindowTests : IDisposable
 	}
 
 	[Fact]
+	public void UnderACommaCultureTemplatesAndProjectsKeepTheirPointDecimals()
+	{
+		string strTemplate = Path.Combine(Application.StartupPath, "templates", "letter-portrait-photo-caption.xml");
+		Rectangle expected = Window("letter-portrait-photo-caption").CurrentPage.pnlMain.Controls[0].Bounds;
+		System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+		System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try
+		{
+			// The page made from the gallery's tile, the same template opened as a project, and that saved and opened again.
+			DranoRenPrint.MainForm f = Window("letter-portrait-photo-caption");
+			f.openProjectFile(strTemplate);
+			string strProject = Path.Combine(Folder(), "album.xml");
+			f.saveProjectFile(strProject);
+			f.openProjectFile(strProject);
+			foreach (poprtpage.poprtpage page in f.m_alPages)
+				Assert.Equal(expected, page.pnlMain.Controls[0].Bounds);
+			Control tile = f.tplList.Controls[0].Controls.Cast<Control>().First(t => t.Text.EndsWith("letter-portrait-photo-caption.xml"));
+			using (Bitmap bmp = new Bitmap(200, 200))
+			using (Graphics g = Graphics.FromImage(bmp))
+				Raise(tile, "Paint", new PaintEventArgs(g, new Rectangle(0, 0, 200, 200)));
+			Assert.True(tile.Height > tile.Width, tile.Size.ToString());
+		}
+		finally
+		{
+			System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+		}
+	}
+
+	[Fact]
 	public void AddImageLinkShowsTheKeptExplorerAndPutsThePickedPictureInThePanel()
 	{
 		DranoRenPrint.MainForm f = Window("letter-portrait-photo-caption");

@@ -1222,10 +1222,10 @@ namespace poprtpnl
 			// add type
 			addXmlChildElement(xmlDoc, Root, "Type", m_Type);
 			// add position, size
-			addXmlChildElement(xmlDoc, Root, "XPos"	, (this.Left / fWidthPixelPerIn).ToString());
-			addXmlChildElement(xmlDoc, Root, "YPos"	, (this.Top / fHeightPixelPerIn).ToString());
-			addXmlChildElement(xmlDoc, Root, "Width", (this.Width / fWidthPixelPerIn).ToString());
-			addXmlChildElement(xmlDoc, Root, "Height"	, (this.Height / fHeightPixelPerIn).ToString());
+			addXmlChildElement(xmlDoc, Root, "XPos"	, (this.Left / fWidthPixelPerIn).ToString(System.Globalization.CultureInfo.InvariantCulture));
+			addXmlChildElement(xmlDoc, Root, "YPos"	, (this.Top / fHeightPixelPerIn).ToString(System.Globalization.CultureInfo.InvariantCulture));
+			addXmlChildElement(xmlDoc, Root, "Width", (this.Width / fWidthPixelPerIn).ToString(System.Globalization.CultureInfo.InvariantCulture));
+			addXmlChildElement(xmlDoc, Root, "Height"	, (this.Height / fHeightPixelPerIn).ToString(System.Globalization.CultureInfo.InvariantCulture));
 			// add on frame properties
 			addXmlChildElement(xmlDoc, Root, "FrameColor"			, this.m_Frame.m_strFrameColor);
 			addXmlChildElement(xmlDoc, Root, "FrameHighlightColor"	, this.m_Frame.m_strFrameHighlightColor);

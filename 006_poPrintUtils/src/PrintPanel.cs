@@ -40,13 +40,13 @@ namespace poPrintUtils
 				Type = this.getValueByTagNameFromXML(rootPanel, "Type");
 				// A missing tag yields "" and float.Parse throws; the error is logged and every
 				// field after it keeps its earlier value.
-				XPos = (float.Parse(this.getValueByTagNameFromXML(rootPanel, "XPos")));
-				YPos = (float.Parse(this.getValueByTagNameFromXML(rootPanel, "YPos")));
+				XPos = (float.Parse(this.getValueByTagNameFromXML(rootPanel, "XPos"), System.Globalization.CultureInfo.InvariantCulture));
+				YPos = (float.Parse(this.getValueByTagNameFromXML(rootPanel, "YPos"), System.Globalization.CultureInfo.InvariantCulture));
 				// The template size is kept as the default and copied to the current size, so
 				// resizing leaves the original available.
-				DefaultWidth = float.Parse(this.getValueByTagNameFromXML(rootPanel, "Width"));
+				DefaultWidth = float.Parse(this.getValueByTagNameFromXML(rootPanel, "Width"), System.Globalization.CultureInfo.InvariantCulture);
 				Width = DefaultWidth;
-				DefaultHeight = float.Parse(this.getValueByTagNameFromXML(rootPanel, "Height"));
+				DefaultHeight = float.Parse(this.getValueByTagNameFromXML(rootPanel, "Height"), System.Globalization.CultureInfo.InvariantCulture);
 				Height = DefaultHeight;
 
 				panelFrame.m_strFrameColor = this.getValueByTagNameFromXML(rootPanel, "FrameColor");

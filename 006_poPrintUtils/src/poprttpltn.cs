@@ -159,12 +159,12 @@ namespace poPrintUtils
 							}else if(xNode.Name.ToUpper() == "ORIENTATION") {
 								aPrintPage.Orientation = sValue;
 							}else if(xNode.Name.ToUpper() == "WIDTH") {
-								// float.Parse uses the current culture. A value that fails to
-								// parse ends the load through the catch, keeping whatever was read
-								// before it.
-								aPrintPage.Width = float.Parse(sValue);
+								// Templates store point decimals, whatever the culture. A value
+								// that fails to parse ends the load through the catch, keeping
+								// whatever was read before it.
+								aPrintPage.Width = float.Parse(sValue, System.Globalization.CultureInfo.InvariantCulture);
 							}else if(xNode.Name.ToUpper() == "HEIGHT") {
-								aPrintPage.Height = float.Parse(sValue);
+								aPrintPage.Height = float.Parse(sValue, System.Globalization.CultureInfo.InvariantCulture);
 							}else if(xNode.Name.ToUpper() == "USEBGCOLOR") {
 								aPrintPage.UseBackgroundColor = bool.Parse(sValue);
 							}else if(xNode.Name.ToUpper() == "BACKGROUNDCOLOR") {
@@ -193,13 +193,13 @@ namespace poPrintUtils
 						foreach(System.Xml.XmlNode xNode in xmlNode.ChildNodes) {
 							sValue = xNode.InnerText;
 							if(xNode.Name.ToUpper() == "XPOS") {
-								aPrintPanel.XPos = float.Parse(sValue);
+								aPrintPanel.XPos = float.Parse(sValue, System.Globalization.CultureInfo.InvariantCulture);
 							}else if(xNode.Name.ToUpper() == "YPOS") {
-								aPrintPanel.YPos = float.Parse(sValue);
+								aPrintPanel.YPos = float.Parse(sValue, System.Globalization.CultureInfo.InvariantCulture);
 							}else if(xNode.Name.ToUpper() == "WIDTH") {
-								aPrintPanel.Width = float.Parse(sValue);
+								aPrintPanel.Width = float.Parse(sValue, System.Globalization.CultureInfo.InvariantCulture);
 							}else if(xNode.Name.ToUpper() == "HEIGHT") {
-								aPrintPanel.Height = float.Parse(sValue);
+								aPrintPanel.Height = float.Parse(sValue, System.Globalization.CultureInfo.InvariantCulture);
 							}else if(xNode.Name.ToUpper() == "TYPE") {
 								aPrintPanel.Type = sValue;
 							}

@@ -188,14 +188,14 @@ namespace poprtpage
 							}
 							else if(xN.Name.ToUpper() == "WIDTH")
 							{
-								aPrintPage.Width = Single.Parse(sValue);
+								aPrintPage.Width = Single.Parse(sValue, System.Globalization.CultureInfo.InvariantCulture);
 								// Kept in hundredths of the page unit and truncated. Example: 8.5
 								// gives 850.
 								OriginalWidth = (int)(aPrintPage.Width*100);
 							}
 							else if(xN.Name.ToUpper() == "HEIGHT")
 							{
-								aPrintPage.Height = Single.Parse(sValue);
+								aPrintPage.Height = Single.Parse(sValue, System.Globalization.CultureInfo.InvariantCulture);
 								OriginalHeight = (int)(aPrintPage.Height*100);
 							}
 							else if(xN.Name.ToUpper() == "USEBGCOLOR")
@@ -229,20 +229,20 @@ namespace poprtpage
 							}
 							else if(xN.Name.ToUpper() == "XPOS")
 							{
-								aPrintPanel.XPos = Single.Parse(sValue);
+								aPrintPanel.XPos = Single.Parse(sValue, System.Globalization.CultureInfo.InvariantCulture);
 							}
 							else if(xN.Name.ToUpper() == "YPOS")
 							{
-								aPrintPanel.YPos = Single.Parse(sValue);
+								aPrintPanel.YPos = Single.Parse(sValue, System.Globalization.CultureInfo.InvariantCulture);
 							}
 							else if(xN.Name.ToUpper() == "WIDTH")
 							{
-								aPrintPanel.DefaultWidth = Single.Parse(sValue);
+								aPrintPanel.DefaultWidth = Single.Parse(sValue, System.Globalization.CultureInfo.InvariantCulture);
 								aPrintPanel.Width = aPrintPanel.DefaultWidth;
 							}
 							else if(xN.Name.ToUpper() == "HEIGHT")
 							{
-								aPrintPanel.DefaultHeight = Single.Parse(sValue);	
+								aPrintPanel.DefaultHeight = Single.Parse(sValue, System.Globalization.CultureInfo.InvariantCulture);	
 								aPrintPanel.Height = aPrintPanel.DefaultHeight;
 						
 							}
@@ -1210,8 +1210,8 @@ namespace poprtpage
 			addXmlChildElement(xmlDoc, rootPage, "PaperName", aPrintPage.PaperName.ToString());                 
 			addXmlChildElement(xmlDoc, rootPage, "Name", aPrintPage.Name.ToString());                 
 			addXmlChildElement(xmlDoc, rootPage, "Unit", aPrintPage.Unit.ToString());                 
-			addXmlChildElement(xmlDoc, rootPage, "Width", aPrintPage.Width.ToString());                 
-			addXmlChildElement(xmlDoc, rootPage, "Height", aPrintPage.Height.ToString());                 
+			addXmlChildElement(xmlDoc, rootPage, "Width", aPrintPage.Width.ToString(System.Globalization.CultureInfo.InvariantCulture));                 
+			addXmlChildElement(xmlDoc, rootPage, "Height", aPrintPage.Height.ToString(System.Globalization.CultureInfo.InvariantCulture));                 
 			addXmlChildElement(xmlDoc, rootPage, "Orientation", aPrintPage.Orientation.ToString());                 
 			addXmlChildElement(xmlDoc, rootPage, "UseBGColor", aPrintPage.UseBackgroundColor.ToString());                 
 			addXmlChildElement(xmlDoc, rootPage, "BackgroundColor", (aPrintPage.BackgroundColor.ToArgb()).ToString());
@@ -1258,9 +1258,9 @@ namespace poprtpage
 				aPrintPage.Name = getValueByTagNameFromXML(rootPage, "Name");
 				aPrintPage.Unit = getValueByTagNameFromXML(rootPage, "Unit");
 				aPrintPage.Orientation = getValueByTagNameFromXML(rootPage, "Orientation");
-				aPrintPage.Width = Single.Parse(getValueByTagNameFromXML(rootPage, "Width"));
+				aPrintPage.Width = Single.Parse(getValueByTagNameFromXML(rootPage, "Width"), System.Globalization.CultureInfo.InvariantCulture);
 				OriginalWidth = (int)(aPrintPage.Width*100);
-				aPrintPage.Height = Single.Parse(getValueByTagNameFromXML(rootPage, "Height"));
+				aPrintPage.Height = Single.Parse(getValueByTagNameFromXML(rootPage, "Height"), System.Globalization.CultureInfo.InvariantCulture);
 				OriginalHeight = (int)(aPrintPage.Height*100);
 				aPrintPage.UseBackgroundColor = Boolean.Parse(getValueByTagNameFromXML(rootPage, "UseBGColor"));
 				string strTemp = getValueByTagNameFromXML(rootPage, "BackgroundColor");
