@@ -21,7 +21,7 @@ public class BackgroundTests
 	[Fact]
 	public void BackgroundImageChosenIsPrintedAndComesBackFromTheProject()
 	{
-		poprtpage.poprtpage page = LetterPage("<Page><PaperName>Letter</PaperName><Name>p</Name><Unit>Inch</Unit>"
+		poprtpage.poprtpage page = LetterPage("<Page><PaperName>Letter</PaperName><Name>Cream &amp; white</Name><Unit>Inch</Unit>"
 			+ "<Width>8.5</Width><Height>11</Height><Orientation>Portrait</Orientation><UseBGColor>True</UseBGColor>"
 			+ "<BackgroundColor>-1</BackgroundColor><BackgroundImage></BackgroundImage></Page>", "");
 
@@ -36,6 +36,7 @@ public class BackgroundTests
 		page.savePageBackgroundImage(strProject, "p1");
 		poprtpage.poprtpage reopened = LetterPage(page.getXMLFromPageProperty().OuterXml, strProject);
 		Assert.True(ColorsClose(cream, PrintedPaper(reopened).GetPixel(20, 20)));
+		Assert.Equal("Cream & white", reopened.aPrintPage.Name);
 	}
 
 	[Fact]

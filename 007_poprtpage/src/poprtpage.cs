@@ -1438,11 +1438,11 @@ namespace poprtpage
 		private string getValueByTagNameFromXML(XmlElement elem, string strTagName)
 		{
 			XmlNodeList list = elem.GetElementsByTagName(strTagName);
-			// Returns the InnerXml of the first matching descendant at any depth, or an empty
+			// Returns the InnerText of the first matching descendant at any depth, or an empty
 			// string when there is none. Page-level values are found first because they are
 			// written before any Panel element.
 			for(int i=0; i<list.Count; i++)
-				return list[i].InnerXml;
+				return list[i].InnerText;
 			return "";
 		}
 		public bool ExistingSelectedPanelImage()
