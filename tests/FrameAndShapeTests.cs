@@ -51,4 +51,22 @@ public class FrameAndShapeTests
 		Assert.Equal(Color.Blue.ToArgb(), print.GetPixel(110, 25).ToArgb());
 		Assert.Equal(Color.Blue.ToArgb(), print.GetPixel(40, 75).ToArgb());
 	}
+
+	// A frame with a main colour and no highlight colour, and a shape too small to be drawn.
+	[Fact]
+	public void FrameWithoutHighlightColourGetsAnImageAndAShapeThatCannotBeDrawnNone()
+	{
+		poFrames.Frame frame = new poFrames.Frame();
+		frame.m_strFrameColor = "-16777216";
+		frame.m_strFrameStyle = "InnerBevel";
+		frame.m_intWidth = frame.m_intHeight = 100;
+		frame.m_intFrameWidth = 10;
+		frame.loadFrameImage(false);
+		Assert.True(frame.m_bitmap.GetPixel(0, 50).GetBrightness() < 0.2);
+
+		poPanelEffects.PanelEffect shape = new poPanelEffects.PanelEffect();
+		shape.m_strPanelEffectStyle = "Oval";
+		shape.loadPanelEffectImage();
+		Assert.Null(shape.m_bitmap);
+	}
 }

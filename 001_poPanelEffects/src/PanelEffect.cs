@@ -67,9 +67,8 @@ namespace poPanelEffects
         {
             //Load Panel Effect Image
             this.m_image = this.m_PanelEffectProcessing.getPanelEffectImage(this.m_intWidth - 4, this.m_intHeight - 4, this.m_strPanelEffectStyle,this.m_backgroundImage);
-            // If getPanelEffectImage logged an error and returned null, this Bitmap constructor
-            // throws.
-            this.m_bitmap = new Bitmap(this.m_image);
+            // If getPanelEffectImage logged an error and returned null, there is no bitmap either.
+            this.m_bitmap = this.m_image == null ? null : new Bitmap(this.m_image);
         }
     }
 }

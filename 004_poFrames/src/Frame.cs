@@ -137,13 +137,17 @@ namespace poFrames
                 else
                 {
                     FrameColor = System.Drawing.Color.FromArgb(System.Convert.ToInt32(m_strFrameColor)); ;
-                    // Convert.ToInt32 throws FormatException on an empty highlight string. The
-                    // catch below then logs it, and m_image and m_bitmap keep whatever they held
-                    // before.
-                    this.FrameHighlightColor = System.Drawing.Color.FromArgb(System.Convert.ToInt32(m_strFrameHighlightColor));
+                    // An empty highlight string gives White, as in the FrameHighlightColor getter.
+                    this.FrameHighlightColor = m_strFrameHighlightColor == "" ? System.Drawing.Color.White : System.Drawing.Color.FromArgb(System.Convert.ToInt32(m_strFrameHighlightColor));
 
+                    if (m_image != null)
+                        m_image.Dispose();
                     m_image = m_FrameProcessing.getBevelFrameImage(m_intWidth - 4, m_intHeight - 4, m_intFrameWidth, FrameColor, FrameHighlightColor, m_strFrameStyle, m_backgroundImage);
+                    // The old bitmap is disposed once the new one is made; the callers show the new one.
+                    System.Drawing.Bitmap bmpOld = m_bitmap;
                     m_bitmap = new Bitmap(m_image);
+                    if (bmpOld != null)
+                        bmpOld.Dispose();
                 }
             }
             
