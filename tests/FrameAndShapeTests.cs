@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.IO;
+using System.Windows.Forms;
 using Xunit;
 using static TestKit;
 
@@ -68,5 +69,17 @@ public class FrameAndShapeTests
 		shape.m_strPanelEffectStyle = "Oval";
 		shape.loadPanelEffectImage();
 		Assert.Null(shape.m_bitmap);
+	}
+
+	// The shapes list read from a copy of the shipped file, which is then free to be written again.
+	[Fact]
+	public void ShapesListLeavesItsFileFree()
+	{
+		string strFile = Path.Combine(Folder(), "paneleffects.xml");
+		File.Copy(Path.Combine(Application.StartupPath, "paneleffects.xml"), strFile);
+		poPanelEffects.PanelEffectCollection shapes = new poPanelEffects.PanelEffectCollection();
+		shapes.loadPanelEffectTemplateFromXMLFile(strFile);
+		Assert.Equal(7, shapes.Count);
+		File.WriteAllText(strFile, "");
 	}
 }

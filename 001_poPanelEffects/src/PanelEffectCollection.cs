@@ -77,13 +77,14 @@ namespace poPanelEffects
         public void loadPanelEffectTemplateFromXMLFile(string strXMLFile)
         {
             string strMethodName = "PanelEffectCollection!loadPanelEffectTemplateFromXMLFile";
+            System.Xml.XmlTextReader xmlReader = null;
             try
             {
-                // Declared outside the loop, so a PanelEffect element without the style attribute
-                // reuses the style of the previous element.
-                string strPanelEffectStyle = "";
+                // Set anew for each PanelEffect element, so one without the style attribute has
+                // no style.
+                string strPanelEffectStyle = "", strName = "";
 
-                System.Xml.XmlTextReader xmlReader = new XmlTextReader(strXMLFile);
+                xmlReader = new XmlTextReader(strXMLFile);
                 // External entities and DTDs are not fetched while reading.
                 xmlReader.XmlResolver = null;
 
@@ -94,12 +95,12 @@ namespace poPanelEffects
                     if (xmlReader.NodeType == System.Xml.XmlNodeType.Element && xmlReader.Name == "PanelEffect")
                     {
                         //Get Attribute
+                        strPanelEffectStyle = strName = "";
                         while (xmlReader.MoveToNextAttribute())
                         {
                             if (xmlReader.Name.ToUpper() == "NAME")
                             {
-                                // The name is read but not stored on the panel.
-                                string strName = xmlReader.Value;
+                                strName = xmlReader.Value;
                             }
                             else if (xmlReader.Name.ToUpper() == "PANELEFFECTSTYLE")
                             {
@@ -111,6 +112,7 @@ namespace poPanelEffects
                         PanelEffect newPanelEffect = new PanelEffect();              
                        
                         newPanelEffect.m_strPanelEffectStyle = strPanelEffectStyle;
+                        newPanelEffect.Name = strName;
                         // Width, height and background must be set on the collection before
                         // loading, as every new panel copies them here.
                         newPanelEffect.m_intWidth = this.m_intWidth;
@@ -128,6 +130,11 @@ namespace poPanelEffects
             catch (Exception err)
             {
                 m_poErrLog.logError(strMethodName, err);
+            }
+            finally
+            {
+                if (xmlReader != null)
+                    xmlReader.Close();
             }
         }
     }
