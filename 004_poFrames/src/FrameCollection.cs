@@ -75,6 +75,7 @@ namespace poFrames
         public void loadFrameTemplateFromXMLFile(String strXMLFile)
         {
             string strMethod = "FrameCollection!loadFrameTemplateFromXMLFile";
+            XmlTextReader reader = null;
 
             try
             {
@@ -88,7 +89,7 @@ namespace poFrames
                 strFrameHighLightColor="";
                 strFrameStyle = "";
      
-				XmlTextReader reader = new XmlTextReader(strXMLFile);
+				reader = new XmlTextReader(strXMLFile);
 				// With no resolver, external entities and DTDs are never fetched.
 				reader.XmlResolver = null;
 				reader.MoveToContent();
@@ -150,6 +151,11 @@ namespace poFrames
             catch (Exception ex)
             {
                 m_poErrLog.logError(strMethod,ex);
+            }
+            finally
+            {
+                if (reader != null)
+                    reader.Close();
             }
             
 		
