@@ -45,8 +45,10 @@ namespace poPanelEffects
                    
                 // With no style, the fitted background is returned without any mask.
                 if (strPanelEffectType == "")
-                   
+                {
+                    gpResult.Dispose();
                     return bmpResult;
+                }
 
                 Bitmap bmpPhotoTemp = new Bitmap(intWidth, intHeight);
                 Graphics gpPhotoTemp = Graphics.FromImage(bmpPhotoTemp);
@@ -54,6 +56,7 @@ namespace poPanelEffects
                 //clear back ground as transparent
                 SolidBrush solidBrush = new SolidBrush(this.TRANSPARENTCOLOR);
                 gpPhotoTemp.FillRectangle(solidBrush, 0, 0, intWidth, intHeight);
+                solidBrush.Dispose();
 
 
                 GraphicsPath setCellGraphics = this.getPanelEffectGraphicsPath(intWidth, intHeight, strPanelEffectType);
@@ -61,6 +64,10 @@ namespace poPanelEffects
 
                 solidBrush = new SolidBrush(this.TRANSPARENTPANELEFFECTCOLOR);
                 gpPhotoTemp.FillRegion(solidBrush, setCellRegion);
+                solidBrush.Dispose();
+                setCellRegion.Dispose();
+                setCellGraphics.Dispose();
+                gpPhotoTemp.Dispose();
                 // Only 253 pixels become transparent, so background pixels of that exact colour
                 // are never affected, as the mask lies in its own bitmap.
                 bmpPhotoTemp.MakeTransparent(this.TRANSPARENTPANELEFFECTCOLOR);
@@ -68,6 +75,7 @@ namespace poPanelEffects
                 Rectangle destRect1 = new Rectangle(0, 0, intWidth, intHeight);
                 gpResult.DrawImage(bmpPhotoTemp, destRect1);    
                 bmpPhotoTemp.Dispose();
+                gpResult.Dispose();
   
                 return bmpResult;
             }
@@ -146,6 +154,7 @@ namespace poPanelEffects
             GraphicsPath gh = this.getPanelEffectGraphicsPath(intWidth, intHeight, strPanelEffectType);
 
             System.Drawing.Region rg = new System.Drawing.Region(gh);
+            gh.Dispose();
  
             return rg;
            
