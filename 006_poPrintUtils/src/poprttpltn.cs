@@ -25,8 +25,8 @@ namespace poPrintUtils
 		public System.Drawing.Bitmap m_bmpFrame;
 		public System.Drawing.Image m_imgDesignerThumbnail; 
 		/// <summary>
-		/// There is one page object per thumbnail. loadTemplateXML adds panels to it without
-		/// clearing, so loading a second file keeps the first file's panels.
+		/// There is one page object per thumbnail. loadTemplateXML replaces its panels with the
+		/// file's.
 		/// </summary>
 		PrintPage aPrintPage = new  PrintPage();
 		public poprttpltn()
@@ -52,6 +52,10 @@ namespace poPrintUtils
 				if(components != null)
 				{
 					components.Dispose();
+				}
+				if(m_imgDesignerThumbnail != null)
+				{
+					m_imgDesignerThumbnail.Dispose();
 				}
 			}
 			base.Dispose( disposing );
@@ -179,13 +183,20 @@ namespace poPrintUtils
 								// backslash, so the thumbnail name is appended directly.
 								sFullImagePath  = strImageNamePart + sValue ; 
 								if (System.IO.File.Exists(sFullImagePath)) {
-									m_imgDesignerThumbnail = System.Drawing.Image.FromFile(sFullImagePath);
+									if (m_imgDesignerThumbnail != null) {
+										m_imgDesignerThumbnail.Dispose();
+									}
+									// A copy is kept, so the file is not held open.
+									using (System.Drawing.Image img = System.Drawing.Image.FromFile(sFullImagePath)) {
+										m_imgDesignerThumbnail = new System.Drawing.Bitmap(img);
+									}
 								}
 							}
 						}
 					}
 				}
 				xmlNodeList = xmlDoc.GetElementsByTagName("Panel");
+				aPrintPage.aPrintPanelCol.Clear();
 				for(int i=0;i<xmlNodeList.Count;i++) {
 					xmlNode = xmlNodeList[i];
 					aPrintPanel = new  PrintPanel();
@@ -277,6 +288,8 @@ namespace poPrintUtils
 						System.Drawing.Rectangle	sRect =
 						new System.Drawing.Rectangle(0, 0,img.Width, img.Height);
 						e.Graphics.DrawImage(img, rect, sRect, System.Drawing.GraphicsUnit.Pixel);
+						// The image list hands out a new copy on each read.
+						img.Dispose();
 					}else {
 						System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(m_PanelBGColor);
 						e.Graphics.FillRectangle(brush, iXPos, iYPos, iWidth, iHeight);
