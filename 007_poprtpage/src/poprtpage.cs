@@ -153,6 +153,7 @@ namespace poprtpage
 			try
 			{
 				Graphics g = this.CreateGraphics();
+				g.Dispose();
 				string sValue;
 
 				XmlDocument xDoc = new XmlDocument();
@@ -609,6 +610,7 @@ namespace poprtpage
 					}
 				}
 				Graphics g = CreateGraphics();
+				g.Dispose();
 
 				Rectangle selectRect = new Rectangle();
 				selectRect.Location = selectedPanel.Location;
@@ -1019,6 +1021,7 @@ namespace poprtpage
 				{
 					SolidBrush aSolidBrush = new SolidBrush(m_BackgroundColor);
 					g.FillRectangle(aSolidBrush, rect);
+					aSolidBrush.Dispose();
 				}
 				else if(m_BackgroundImage != null)
 				{
@@ -1115,6 +1118,8 @@ namespace poprtpage
 				if(aSelectBackgroundDialog.ShowDialog() == DialogResult.OK)
 				{
 					sImageFile = aSelectBackgroundDialog.m_BackgroundImageFile;
+					// Disposed once the new image or colour has taken its place.
+					Image imgOld = m_BackgroundImage;
 
 					// An empty or null file name from the dialog means a colour was chosen instead
 					// of an image.
@@ -1134,6 +1139,8 @@ namespace poprtpage
 						aPrintPage.BackgroundColor = m_BackgroundColor;
 						aPrintPage.BackgroundImage = null;
 					}
+					if (imgOld != null)
+						imgOld.Dispose();
 					this.Refresh();
 				}
 				
