@@ -257,7 +257,7 @@ namespace poPrintUtils
 				float	fWH;
 				// This is the page aspect ratio. A 6 x 4 landscape page gives 1.5, so 160 x 106,
 				// and a 4 x 6 portrait page gives about 0.67, so 106 x 160.
-				fWH = (float)aPrintPage.Width/(float)aPrintPage.Height;
+				fWH = aPrintPage.Width/aPrintPage.Height;
 				if(aPrintPage.Orientation.ToUpper() == "LANDSCAPE") {
 					ipWidth = m_iMaxSize;
 					ipHeight = (int)(m_iMaxSize/fWH);
@@ -267,7 +267,7 @@ namespace poPrintUtils
 				}
 				// The control is resized during painting to fit the page plus the name label below
 				// it.
-				this.Height = ipHeight + (int)lblPageName.Height;
+				this.Height = ipHeight + lblPageName.Height;
 				this.Width = ipWidth;
 				float XRatio, YRatio;
 				// Pixels per page unit: a page width of 6 gives about 26.7, so a panel at XPos 1.5
@@ -327,7 +327,7 @@ namespace poPrintUtils
 				this.lblPageName.Height = 0;
 
 
-				this.Height = iMaxHight + (int)lblPageName.Height;
+				this.Height = iMaxHight + lblPageName.Height;
 				this.Width = iMaxWidth;
 
 				XRatio = (float)iMaxWidth/fixedWidth;
@@ -367,7 +367,7 @@ namespace poPrintUtils
 				this.lblPageName.Height = 0;
 
 
-				this.Height = iMaxHight + (int)lblPageName.Height;
+				this.Height = iMaxHight + lblPageName.Height;
 				this.Width = iMaxWidth;
 
 				XRatio = (float)iMaxWidth/fixedWidth;
