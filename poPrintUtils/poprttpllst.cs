@@ -117,7 +117,7 @@ namespace poPrintUtils
 				m_poErrLog.logError(sSubName, e);
 			}
 		}
-		public void addImage(string strTemplateType) {
+		public void addImage(string strType) {
 			string sSubName = "poprttpllst!addImage";
 			try {
 				System.Drawing.Point pLoca = new Point();
@@ -131,7 +131,7 @@ namespace poPrintUtils
 				tempPrintTemplate.Width = m_iFixedTNWidth;
 				tempPrintTemplate.Click += new System.EventHandler(OnSelectTemplate);
 				tempPrintTemplate.DoubleClick += new System.EventHandler(DoubleClickTemplate);
-				if(strTemplateType == "PrintPage") {
+				if(strType == "PrintPage") {
 					tempPrintTemplate.loadTemplateFile(m_strPrintPageTemplateFile);
 				}
 				
