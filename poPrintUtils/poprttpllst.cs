@@ -175,22 +175,19 @@ namespace poPrintUtils
 		}
 		//selected the current focused view when dialog get focus
 		public	void EnterTNView(object sender, System.EventArgs e) {
-			int iPreTNIndex = m_iCurrentFocusedTNIndex;
 			m_iCurrentFocusedTNIndex = System.Int32.Parse(((poprttpltn)sender).Tag.ToString()) ;
 		}
 			//load templates into the listview
 		public void loadTemplateInFolder(String strFolderPath) {
-			String Indivipath;
 			string sSubName = "poprttpllst!loadTemplateInFolder";
 			try {
 				DirectoryInfo fldr = new DirectoryInfo(strFolderPath);
 				FileInfo[] files = fldr.GetFiles();
 				foreach (FileInfo Indivifile in files) {
 					//Load tne Templates got saved as file in print folder
-					Indivipath =  strFolderPath + @"\" + Indivifile.Name;
 					// addImage reads this field instead of taking the path, so it has to be set
 					// before each call.
-					m_strPrintPageTemplateFile = Indivipath;
+					m_strPrintPageTemplateFile = strFolderPath + @"\" + Indivifile.Name;
 					if (File.Exists(m_strPrintPageTemplateFile)) {
 						addImage("PrintPage");
 					}
