@@ -241,7 +241,7 @@ namespace DranoRenPrint
 			this.Text = "DranoRen Image Explorer";
 			this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
 			this.Closing += new System.ComponentModel.CancelEventHandler(this.poExplorer_Closing);
-			this.Load += new System.EventHandler(this.SecondExplorer_Load);
+			this.Load += new System.EventHandler(this.poExplorer_Load);
 			this.Activated += new System.EventHandler(this.poExplorer_Activated);
 			this.MainPanel.ResumeLayout(false);
 			this.WorkingPanel.ResumeLayout(false);
@@ -252,7 +252,7 @@ namespace DranoRenPrint
 		}
 		#endregion
 
-		private void SecondExplorer_Load(object sender, System.EventArgs e)
+		private void poExplorer_Load(object sender, System.EventArgs e)
 		{
 			this.BackColor = m_poConstant.FormBackgroundColor;
 			splitter1.BackColor = this.BackColor;
