@@ -318,9 +318,7 @@ namespace DranoRenPrint
 		{
 			// This runs on the worker thread. The path was read from the tree on the UI thread at
 			// selection, and the list and cursor are changed on the UI thread through Invoke.
-			string path = m_strOpenFolderPath;
-			OpenFolderDelegate d = new OpenFolderDelegate(OpenFolderForImages);
-			this.Invoke(d, new object[] {polstvw1, path});
+			this.Invoke(new OpenFolderDelegate(OpenFolderForImages), new object[] {polstvw1, m_strOpenFolderPath});
 		}
 		private delegate void OpenFolderDelegate(poImageUtils.polstvw polstvw1, string address);
 
