@@ -270,7 +270,7 @@ namespace poprtpage
 				float fDefaultPageRatio;
 				int PageMaxWidth;
 				int PageMaxHeight;
-				string strIndex = "";
+				string strIdentity = "";
 				int iIndex;
 				Point aPoint = new Point();
 				// Fits the page into the maximum area while keeping the page's aspect ratio.
@@ -310,7 +310,7 @@ namespace poprtpage
 
 				for(int i=0; i<aPrintPage.aPrintPanelCol.Count; i++)
 				{   
-					strIndex = aPrintPage.aPrintPanelCol.Item(i).intPanelIdentity.ToString();
+					strIdentity = aPrintPage.aPrintPanelCol.Item(i).intPanelIdentity.ToString();
 					x = (int)(fWidthPixelPerIn * aPrintPage.aPrintPanelCol.Item(i).XPos);
 					Width = (int)(fWidthPixelPerIn * aPrintPage.aPrintPanelCol.Item(i).Width);
 					y = (int)(fHeightPixelPerIn * aPrintPage.aPrintPanelCol.Item(i).YPos);
@@ -321,7 +321,7 @@ namespace poprtpage
 					// Every panel control's Name holds its panel identity as a string. A hit means
 					// the panel already exists and is only repositioned; a miss means a new
 					// control is built.
-					iIndex = getPanelIndexByName(strIndex);
+					iIndex = getPanelIndexByName(strIdentity);
 					if(iIndex >= 0)
 					{
 
@@ -339,7 +339,7 @@ namespace poprtpage
 						tempPanel.OnMoveChange += new poprtpnl.poprtpnl.moveChange(MovePanel);
 						tempPanel.OnclickAddImage += new poprtpnl.poprtpnl.clickAddImage(ClickAddImage);
 						tempPanel.OnDeletePanel += new poprtpnl.poprtpnl.deletePanel(DeletePanel);
-						tempPanel.Tag = strIndex;
+						tempPanel.Tag = strIdentity;
 						tempPanel.dblZoom =  dblZoom;
 						tempPanel.m_Type = aPrintPage.aPrintPanelCol.Item(i).Type;
 						tempPanel.Size = new System.Drawing.Size(Width, Height);
@@ -383,13 +383,13 @@ namespace poprtpage
 							tempPanel.m_PanelEffect.m_bPanelEffect = false;
 						}
 
-						addControl(tempPanel, aPoint, new System.Drawing.Size(Width, Height),strIndex, strIndex);						
+						addControl(tempPanel, aPoint, new System.Drawing.Size(Width, Height),strIdentity, strIdentity);						
 					}
 					
 					// addControl calls BringToFront, which moves the new panel to index 0 and
 					// shifts the others. The index must be looked up again by name here rather
 					// than reused.
-					iIndex = getPanelIndexByName(strIndex);
+					iIndex = getPanelIndexByName(strIdentity);
 					((poprtpnl.poprtpnl)this.pnlMain.Controls[iIndex]).fHeightPixelPerIn = fHeightPixelPerIn;
 					((poprtpnl.poprtpnl)this.pnlMain.Controls[iIndex]).fWidthPixelPerIn = fWidthPixelPerIn;
 
@@ -442,7 +442,7 @@ namespace poprtpage
 
 			try
 			{
-				string strIndex = "";
+				string strIdentity = "";
 				poPrintUtils.PrintPanel aPrintPanel = new poPrintUtils.PrintPanel();
 				aPrintPanel.Type = strPanelType;
 				if(strPanelType =="Image")
@@ -462,7 +462,7 @@ namespace poprtpage
 				aPrintPanel.XPos = (aPrintPage.Width - aPrintPanel.Width) / 2;
 				aPrintPanel.YPos = (aPrintPage.Height - aPrintPanel.Height) / 2;
 				aPrintPage.aPrintPanelCol.Add(aPrintPanel);
-				strIndex = aPrintPanel.intPanelIdentity.ToString();
+				strIdentity = aPrintPanel.intPanelIdentity.ToString();
 
 				int x, y, Width, Height;
 				float fDefaultPageRatio;
@@ -509,7 +509,7 @@ namespace poprtpage
 				tempPanel.fWidthPixelPerIn = fWidthPixelPerIn;
 
 				// addControl replaces the Tag set above with the identity string.
-				addControl(tempPanel, aPoint, new System.Drawing.Size(Width, Height),strIndex, strIndex);
+				addControl(tempPanel, aPoint, new System.Drawing.Size(Width, Height),strIdentity, strIdentity);
 				m_bPageChanged = true;
 			}
 			catch(Exception ex)
@@ -529,8 +529,8 @@ namespace poprtpage
 
 				// The control's Name is parsed as an integer identity. A non-numeric Name throws
 				// and is logged.
-				int iIndex = Convert.ToInt32(this.pnlMain.Controls[iSelectedPanel].Name);
-				aPrintPage.aPrintPanelCol.Remove(iIndex);
+				int iIdentity = Convert.ToInt32(this.pnlMain.Controls[iSelectedPanel].Name);
+				aPrintPage.aPrintPanelCol.Remove(iIdentity);
 				// Disposing a control removes it from pnlMain.Controls, which shifts later
 				// indices. The selection is cleared because of this.
 				this.pnlMain.Controls[iSelectedPanel].Dispose();
@@ -569,11 +569,11 @@ namespace poprtpage
 				int iIndex = this.iSelectedPanel;
 				this.pnlMain.Controls[iIndex].Left += e.XChange;
 				this.pnlMain.Controls[iIndex].Top += e.YChange;
-				int objName = Convert.ToInt32(((Control)(this.pnlMain.Controls[iIndex])).Name);
+				int iIdentity = Convert.ToInt32(((Control)(this.pnlMain.Controls[iIndex])).Name);
 				// Stores the new position in page units. Example: Left 73 px at 36.35 px/in gives
 				// 2.0.
-				aPrintPage.aPrintPanelCol.ItemByIdentity(objName).XPos = this.pnlMain.Controls[iIndex].Left / fWidthPixelPerIn;
-				aPrintPage.aPrintPanelCol.ItemByIdentity(objName).YPos = this.pnlMain.Controls[iIndex].Top / fHeightPixelPerIn;
+				aPrintPage.aPrintPanelCol.ItemByIdentity(iIdentity).XPos = this.pnlMain.Controls[iIndex].Left / fWidthPixelPerIn;
+				aPrintPage.aPrintPanelCol.ItemByIdentity(iIdentity).YPos = this.pnlMain.Controls[iIndex].Top / fHeightPixelPerIn;
 				m_bPageChanged = true;
 			}
 			catch(Exception ex)
@@ -934,13 +934,13 @@ namespace poprtpage
 					this.pnlMain.Controls[iSelectedPanel].Location = rctPanel.Location;
 					this.pnlMain.Controls[iSelectedPanel].Size = rctPanel.Size;
 						
-					int iIndex = Convert.ToInt32(this.pnlMain.Controls[iSelectedPanel].Name);
+					int iIdentity = Convert.ToInt32(this.pnlMain.Controls[iSelectedPanel].Name);
 					// The new pixel geometry is converted back to page units so that the stored
 					// panel matches the screen.
-					aPrintPage.aPrintPanelCol.ItemByIdentity(iIndex).XPos = rctPanel.Left / fWidthPixelPerIn;
-					aPrintPage.aPrintPanelCol.ItemByIdentity(iIndex).YPos = rctPanel.Top / fHeightPixelPerIn;
-					aPrintPage.aPrintPanelCol.ItemByIdentity(iIndex).Width = rctPanel.Width / fWidthPixelPerIn;
-					aPrintPage.aPrintPanelCol.ItemByIdentity(iIndex).Height = rctPanel.Height / fHeightPixelPerIn;
+					aPrintPage.aPrintPanelCol.ItemByIdentity(iIdentity).XPos = rctPanel.Left / fWidthPixelPerIn;
+					aPrintPage.aPrintPanelCol.ItemByIdentity(iIdentity).YPos = rctPanel.Top / fHeightPixelPerIn;
+					aPrintPage.aPrintPanelCol.ItemByIdentity(iIdentity).Width = rctPanel.Width / fWidthPixelPerIn;
+					aPrintPage.aPrintPanelCol.ItemByIdentity(iIdentity).Height = rctPanel.Height / fHeightPixelPerIn;
 					showActiveBorder(rctPanel);
 				}
 				selectedFrame.isInResizing = false;
