@@ -426,7 +426,7 @@ namespace poprtpage
 		{
            	for(int i=0; i<this.pnlMain.Controls.Count; i++)
 			{
-				if(this.pnlMain.Controls[i].Name.ToString()==strName)
+				if(this.pnlMain.Controls[i].Name==strName)
 				{
 					return i;
 				}
@@ -501,7 +501,7 @@ namespace poprtpage
 				tempPanel.OnclickAddImage += new poprtpnl.poprtpnl.clickAddImage(this.ClickAddImage);
 				tempPanel.OnDeletePanel += new poprtpnl.poprtpnl.deletePanel(DeletePanel);
 				tempPanel.Tag = this.pnlMain.Controls.Count;
-				tempPanel.m_Type = (strPanelType);
+				tempPanel.m_Type = strPanelType;
 				dblZoom = (double)(fWidthPixelPerIn/100);
 				tempPanel.dblZoom =  dblZoom;
 
@@ -569,7 +569,7 @@ namespace poprtpage
 				int iIndex = this.iSelectedPanel;
 				this.pnlMain.Controls[iIndex].Left += e.XChange;
 				this.pnlMain.Controls[iIndex].Top += e.YChange;
-				int iIdentity = Convert.ToInt32(((Control)(this.pnlMain.Controls[iIndex])).Name);
+				int iIdentity = Convert.ToInt32(this.pnlMain.Controls[iIndex].Name);
 				// Stores the new position in page units. Example: Left 73 px at 36.35 px/in gives
 				// 2.0.
 				aPrintPage.aPrintPanelCol.ItemByIdentity(iIdentity).XPos = this.pnlMain.Controls[iIndex].Left / fWidthPixelPerIn;
@@ -595,7 +595,7 @@ namespace poprtpage
 
 				// The selection is tracked by index in pnlMain.Controls, resolved through the
 				// panel's Name.
-				iSelectedPanel = getPanelIndexByName(((System.Windows.Forms.Control)(poprtpnl.poprtpnl)sender).Name.ToString());
+				iSelectedPanel = getPanelIndexByName(selectedPanel.Name);
 				
 				// Keeps exactly one panel flagged as selected.
 				for(int i=0; i<this.pnlMain.Controls.Count; i++)
