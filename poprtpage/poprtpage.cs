@@ -268,8 +268,6 @@ namespace poprtpage
 				int x, y, Width, Height;
 				int ix, iy;
 				float fDefaultPageRatio;
-				int PageMaxWidth;
-				int PageMaxHeight;
 				string strIdentity = "";
 				int iIndex;
 				Point aPoint = new Point();
@@ -288,11 +286,8 @@ namespace poprtpage
 					m_iMaxHeight = (int)(m_iMaxWidth / fPageRatio);
 				}    
 
-				PageMaxWidth = m_iMaxWidth;
-				PageMaxHeight = m_iMaxHeight;
-
-				ix = PageMaxWidth;
-				iy = PageMaxHeight;
+				ix = m_iMaxWidth;
+				iy = m_iMaxHeight;
 
 				// Setting Width and Height raises Resize, which copies the fitted size back into
 				// m_iMaxWidth/m_iMaxHeight. Later fits therefore start from this size.
@@ -466,8 +461,6 @@ namespace poprtpage
 
 				int x, y, Width, Height;
 				float fDefaultPageRatio;
-				int PageMaxWidth;
-				int PageMaxHeight;
 				Point aPoint = new Point();
 				fPageRatio = aPrintPage.Width / aPrintPage.Height;
 
@@ -481,11 +474,8 @@ namespace poprtpage
 					m_iMaxHeight = (int)(m_iMaxWidth / fPageRatio);
 				}    
 
-				PageMaxWidth = m_iMaxWidth;
-				PageMaxHeight = m_iMaxHeight;
-
-				fWidthPixelPerIn =  (float)PageMaxWidth / aPrintPage.Width;
-				fHeightPixelPerIn = (float)PageMaxHeight / aPrintPage.Height;
+				fWidthPixelPerIn =  (float)m_iMaxWidth / aPrintPage.Width;
+				fHeightPixelPerIn = (float)m_iMaxHeight / aPrintPage.Height;
 
 				x = (int)(fWidthPixelPerIn * aPrintPanel.XPos);
 				Width = (int)(fWidthPixelPerIn * aPrintPanel.Width);
@@ -566,14 +556,13 @@ namespace poprtpage
 				// The border moves by the same delta as the panel so that it keeps surrounding it.
 				moveActiveBorder(e.XChange, e.YChange);
 
-				int iIndex = this.iSelectedPanel;
-				this.pnlMain.Controls[iIndex].Left += e.XChange;
-				this.pnlMain.Controls[iIndex].Top += e.YChange;
-				int iIdentity = Convert.ToInt32(this.pnlMain.Controls[iIndex].Name);
+				this.pnlMain.Controls[iSelectedPanel].Left += e.XChange;
+				this.pnlMain.Controls[iSelectedPanel].Top += e.YChange;
+				int iIdentity = Convert.ToInt32(this.pnlMain.Controls[iSelectedPanel].Name);
 				// Stores the new position in page units. Example: Left 73 px at 36.35 px/in gives
 				// 2.0.
-				aPrintPage.aPrintPanelCol.ItemByIdentity(iIdentity).XPos = this.pnlMain.Controls[iIndex].Left / fWidthPixelPerIn;
-				aPrintPage.aPrintPanelCol.ItemByIdentity(iIdentity).YPos = this.pnlMain.Controls[iIndex].Top / fHeightPixelPerIn;
+				aPrintPage.aPrintPanelCol.ItemByIdentity(iIdentity).XPos = this.pnlMain.Controls[iSelectedPanel].Left / fWidthPixelPerIn;
+				aPrintPage.aPrintPanelCol.ItemByIdentity(iIdentity).YPos = this.pnlMain.Controls[iSelectedPanel].Top / fHeightPixelPerIn;
 				m_bPageChanged = true;
 			}
 			catch(Exception ex)
@@ -1171,8 +1160,7 @@ namespace poprtpage
 						// The file name uses the panel's current position plus one. Example: page
 						// "p2" and index 0 give "p2_1", so the names follow the present stacking
 						// order.
-						int l = i+1;
-						strPanelName = strPageName.ToString() + "_" + l.ToString();
+						strPanelName = strPageName.ToString() + "_" + (i+1).ToString();
 						tempPanel.savePanelImage(strProjectFileName, strPanelName);
 					}
 				}
