@@ -192,8 +192,8 @@ namespace poprtpage
 				for (int i=0; i < m_strImageFiles.Length; i++)
 				{
 					poUtils.poTmplTn poTmplTn = new poUtils.poTmplTn();
-					poTmplTn.Left		= (i % LISTITEMCOUNTPERROW)*(LISTITEMWIDTH+10) +LISTITEMMARGIN;
-					poTmplTn.Top		= (i / LISTITEMCOUNTPERROW)*(LISTITEMHEIGHT+10) +LISTITEMMARGIN;
+					poTmplTn.Left		= (i % LISTITEMCOUNTPERROW)*(LISTITEMWIDTH+LISTITEMMARGIN) +LISTITEMMARGIN;
+					poTmplTn.Top		= (i / LISTITEMCOUNTPERROW)*(LISTITEMHEIGHT+LISTITEMMARGIN) +LISTITEMMARGIN;
 					poTmplTn.Width		= LISTITEMWIDTH;
 					poTmplTn.Height		= LISTITEMHEIGHT;
 					poTmplTn.Name		= Convert.ToString(i);
