@@ -41,9 +41,9 @@ namespace poPanelEffects
         public PanelEffectCollection()
         { }
 
-        public void Add(PanelEffect aFrame)
+        public void Add(PanelEffect aPanelEffect)
         {
-            this.List.Add(aFrame);
+            this.List.Add(aPanelEffect);
         }
         
         /// <summary>
