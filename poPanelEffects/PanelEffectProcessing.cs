@@ -97,22 +97,22 @@ namespace poPanelEffects
             {
                 int width, height;
 
-                // Despite the name this is height over width, e.g. 0.75 for a 400x300 picture.
-                Double srcImageWidthToHeightRatio = (Double)image.Height / image.Width;
-                Double newImageWidthToHeightRatio = (Double)intNewHeight / intNewWidth;
+                // Height over width, e.g. 0.75 for a 400x300 picture.
+                Double srcImageHeightToWidthRatio = (Double)image.Height / image.Width;
+                Double newImageHeightToWidthRatio = (Double)intNewHeight / intNewWidth;
                 // A taller source is fixed to the new width and overflows in height, otherwise it
                 // is fixed to the new height. Example: 400x300 into 100x100 gives 133x100, cropped
                 // from x=16.
-                if (srcImageWidthToHeightRatio > newImageWidthToHeightRatio)
+                if (srcImageHeightToWidthRatio > newImageHeightToWidthRatio)
                 {
                     width = intNewWidth;
                     // Truncation can leave the scaled side a pixel short of the target.
-                    height = (int)(intNewWidth * srcImageWidthToHeightRatio);
+                    height = (int)(intNewWidth * srcImageHeightToWidthRatio);
                 }
                 else
                 {
                     height = intNewHeight;
-                    width = (int)(intNewHeight / srcImageWidthToHeightRatio);
+                    width = (int)(intNewHeight / srcImageHeightToWidthRatio);
                 }
 
                 int x = (width - intNewWidth) / 2;
