@@ -59,14 +59,14 @@ namespace poPanelEffects
                 solidBrush.Dispose();
 
 
-                GraphicsPath setCellGraphics = this.getPanelEffectGraphicsPath(intWidth, intHeight, strPanelEffectType);
-                System.Drawing.Region setCellRegion = new System.Drawing.Region(setCellGraphics);
+                GraphicsPath setCellPath = this.getPanelEffectGraphicsPath(intWidth, intHeight, strPanelEffectType);
+                System.Drawing.Region setCellRegion = new System.Drawing.Region(setCellPath);
 
                 solidBrush = new SolidBrush(this.TRANSPARENTPANELEFFECTCOLOR);
                 gpPhotoTemp.FillRegion(solidBrush, setCellRegion);
                 solidBrush.Dispose();
                 setCellRegion.Dispose();
-                setCellGraphics.Dispose();
+                setCellPath.Dispose();
                 gpPhotoTemp.Dispose();
                 // Only 253 pixels become transparent, so background pixels of that exact colour
                 // are never affected, as the mask lies in its own bitmap.
@@ -151,10 +151,10 @@ namespace poPanelEffects
         /// </summary>
         public System.Drawing.Region getPanelEffectRegion(int intWidth, int intHeight, string strPanelEffectType)
         {
-            GraphicsPath gh = this.getPanelEffectGraphicsPath(intWidth, intHeight, strPanelEffectType);
+            GraphicsPath path = this.getPanelEffectGraphicsPath(intWidth, intHeight, strPanelEffectType);
 
-            System.Drawing.Region rg = new System.Drawing.Region(gh);
-            gh.Dispose();
+            System.Drawing.Region rg = new System.Drawing.Region(path);
+            path.Dispose();
  
             return rg;
            
