@@ -177,9 +177,8 @@ namespace poPanelEffects
             }
             x = (intWidth - d) / 2;
             y = (intHeight - d) / 2;
-            Rectangle rec = new Rectangle(x, y, d, d);
 
-            return rec;
+            return new Rectangle(x, y, d, d);
         }
     }
 }
