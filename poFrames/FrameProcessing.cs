@@ -32,11 +32,9 @@ namespace poFrames
                 NumberColors = 3;			// Default to 3 colors.
                 colors = new Color[NumberColors];
                 fPositions = new float[NumberColors];
-                System.Drawing.Color FrameInteriorColor;
 
-                FrameInteriorColor = FrameHighlightColor;
                 colors[0] = FrameColor;
-                colors[1] = FrameInteriorColor;
+                colors[1] = FrameHighlightColor;
                 colors[2] = FrameColor;
 
                 fPositions[0] = (float)0.0;
@@ -63,7 +61,6 @@ namespace poFrames
         /// </summary>
         private System.Drawing.Color getFrameHightlightColor(System.Drawing.Color FrameColor)
         {
-            System.Drawing.Color HighlightColor;
             byte r;
             byte g;
             byte b;
@@ -83,8 +80,7 @@ namespace poFrames
                 b = FrameColor.B;
             }
 
-            HighlightColor = System.Drawing.Color.FromArgb((int)r, (int)g, (int)b);
-            return HighlightColor;
+            return System.Drawing.Color.FromArgb((int)r, (int)g, (int)b);
         }
         /// <summary>
         /// Draws an intWidth by intHeight image: four mitred sides, intFrameWidth wide, each a
