@@ -136,7 +136,7 @@ namespace poFrames
                 }
                 else
                 {
-                    FrameColor = System.Drawing.Color.FromArgb(System.Convert.ToInt32(m_strFrameColor)); ;
+                    FrameColor = System.Drawing.Color.FromArgb(System.Convert.ToInt32(m_strFrameColor));
                     // An empty highlight string gives White, as in the FrameHighlightColor getter.
                     this.FrameHighlightColor = m_strFrameHighlightColor == "" ? System.Drawing.Color.White : System.Drawing.Color.FromArgb(System.Convert.ToInt32(m_strFrameHighlightColor));
 
