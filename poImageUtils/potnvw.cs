@@ -516,8 +516,8 @@ namespace poImageUtils
                 // x and y are computed from the box size before it shrinks to the thumbnail size,
                 // so the offsets applied below re-center the smaller box in the area resizeControl
                 // laid out. Moving these two lines after the resize would give zero offsets.
-                x = (int)((pbxThumbnail.Width - imgWidth) / 2);
-                y = (int)((pbxThumbnail.Height - imgHeight) / 2);
+                x = (pbxThumbnail.Width - imgWidth) / 2;
+                y = (pbxThumbnail.Height - imgHeight) / 2;
 
                 pbxThumbnail.Height = imgHeight;
                 pbxThumbnail.Width = imgWidth;
