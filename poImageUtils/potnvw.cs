@@ -502,7 +502,6 @@ namespace poImageUtils
                 if (thumbRatio > containerRatio)
                 {
                     imgWidth = (int)(imgHeight / thumbRatio);
-                    imgHeight = imgHeight;
                 }
                 else
                 {
