@@ -613,14 +613,11 @@ namespace poImageUtils
         private System.Drawing.Bitmap loadGIFThumbnailImage(string strImageFilename)
         {
             string fn = "potnvw!loadGIFThumbnailImage";
-            string strFileExt = getFileNameExt(strImageFilename);
 
             try
             {
                 System.Drawing.Image gifThumbnail = System.Drawing.Image.FromFile(strImageFilename);
-                System.Drawing.Bitmap outgoing = (System.Drawing.Bitmap)gifThumbnail;
-
-                return outgoing;
+                return (System.Drawing.Bitmap)gifThumbnail;
             }
             catch (Exception ex)
             {
