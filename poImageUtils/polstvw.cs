@@ -180,7 +180,6 @@ namespace poImageUtils
 				potnvw thumb = new potnvw();
 				thumb.OnImageClicked += new potnvw.imageClicked(OnImageClicked);
 				thumb.OnImageDoubleClicked += new potnvw.imageDoubleClicked(OnImageDoubleClicked);
-				int pnlHeight = this.pnlListView.Height - 10 - m_iScrollBarHeight;
 
 				thumb.showTitle(false, "");
 				thumb.showImagename (true,strImageName);
