@@ -356,8 +356,8 @@ namespace poImageUtils
 					System.Xml.XmlAttributeCollection attributes = m_elemPageStyles.ChildNodes.Item(i).Attributes;
 					if (attributes == null || attributes["Name"] == null || attributes["ImageFile"] == null)
 						continue;
-					strImageName = m_elemPageStyles.ChildNodes.Item(i).Attributes["Name"].Value.ToString();
-					strImagePath = m_elemPageStyles.ChildNodes.Item(i).Attributes["ImageFile"].Value.ToString();
+					strImageName = attributes["Name"].Value;
+					strImagePath = attributes["ImageFile"].Value;
 		
 					if (strImagePath == "")
 					{
