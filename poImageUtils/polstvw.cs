@@ -443,17 +443,17 @@ namespace poImageUtils
 
 		private string getFileNameExt(string strFileName)
 		{
-			int DotChar;
-			string tmp2 = strFileName;
+			int posPeriod;
+			string strName = strFileName;
 			// Only the text after the last dot is kept, e.g. "a.b.JPG" gives "JPG"; a name with no
 			// dot returns itself and will not match.
-			DotChar = tmp2.IndexOf(".");
-			while(DotChar>=0)
+			posPeriod = strName.IndexOf(".");
+			while(posPeriod>=0)
 			{
-				tmp2 = tmp2.Substring(DotChar+1);
-				DotChar = tmp2.IndexOf(".");
+				strName = strName.Substring(posPeriod+1);
+				posPeriod = strName.IndexOf(".");
 			}
-			return tmp2;
+			return strName;
 		}
 
 		private bool isImageByFileExt(string strFileName)
