@@ -740,16 +740,12 @@ namespace poprtpnl
 		/// </summary>
 		private int getPanelScrollBarOffsetX()
 		{
-			int intScrollOffsetX;
-			intScrollOffsetX = ((Panel)((UserControl)((Panel)this.Parent).Parent).Parent).AutoScrollPosition.X;
-			return intScrollOffsetX;
+			return ((Panel)((UserControl)((Panel)this.Parent).Parent).Parent).AutoScrollPosition.X;
 		}
 
 		private int getPanelScrollBarOffsetY()
 		{
-			int intScrollOffsetY;
-			intScrollOffsetY = ((Panel)((UserControl)((Panel)this.Parent).Parent).Parent).AutoScrollPosition.Y;
-			return intScrollOffsetY;
+			return ((Panel)((UserControl)((Panel)this.Parent).Parent).Parent).AutoScrollPosition.Y;
 		}
 
         private void UserControl1_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
@@ -1385,8 +1381,7 @@ private bool saveImageFile(string strImageFile)
             {
                 if (this.m_PanelEffect.m_bPanelEffect == true)
                 {
-                    Region rgPanelEffect = this.m_PanelEffect.PanelEffectRegion;
-                    this.Region = rgPanelEffect;
+                    this.Region = this.m_PanelEffect.PanelEffectRegion;
                 }
                 else
                 {
