@@ -34,10 +34,6 @@ namespace poprtpnl
 		public void drawText( Graphics g, RectangleF drawRect, double dblZoom)
 		{
 			string strProcedureName = "TextEdit!drawText";
-			Color fontColor = m_FontColor;
-			string strText = m_strText;
-			FontStyle fontStyle = m_FontStyle;
-			string strFontName = m_FontName;
 			try 
 			{
 				// The size is scaled by the zoom and truncated. For example, 8 * 0.5 gives 4,
@@ -55,8 +51,7 @@ namespace poprtpnl
 				else if (this.m_TextAlign == System.Windows.Forms.HorizontalAlignment.Right)
 					stringFormat.Alignment = StringAlignment.Far;
 			
-				string strTest = strText;
-				System.Drawing.Font font = new Font(strFontName,intFontSize,fontStyle);
+				System.Drawing.Font font = new Font(m_FontName,intFontSize,m_FontStyle);
 				SolidBrush brushFill = new SolidBrush(m_BgColor);
 				// The drawing order is fill, then border, then text, so the text is painted on top
 				// of the background.
@@ -67,9 +62,9 @@ namespace poprtpnl
 				g.DrawRectangle(pen, drawRect.Left, drawRect.Top, drawRect.Width, drawRect.Height);
 		
 
-				SolidBrush brush = new SolidBrush(fontColor);
+				SolidBrush brush = new SolidBrush(m_FontColor);
 				
-				g.DrawString(strTest, font, brush, drawRect, stringFormat);
+				g.DrawString(m_strText, font, brush, drawRect, stringFormat);
 				brush.Dispose();
 				pen.Dispose();
 				brushFill.Dispose();
