@@ -625,8 +625,7 @@ namespace poprtpnl
 
 		public System.Drawing.Bitmap GetIcon(string iconName)
 		{
-			System.Drawing.Bitmap image = (System.Drawing.Bitmap)rm.GetObject(iconName);
-			return image;
+			return (System.Drawing.Bitmap)rm.GetObject(iconName);
 		}
 		/// <summary>
 		/// Shrinks the picture box to the displayed image size and centers it in the panel. Top and
@@ -670,18 +669,14 @@ namespace poprtpnl
 
 		public MenuItem ProcessMenuItem(string strName,string strText)
 		{
-			string        tempName  = strName;
-			string        tempText = strText;
-
 			// Turns the escaped "&amp;" back into a single "&". The check on "&" only skips the
 			// Replace call when the text has none.
-			if (tempText.IndexOf("&")!=-1) 
+			if (strText.IndexOf("&")!=-1) 
 			{
-				tempText = tempText.Replace("&amp;","&");
+				strText = strText.Replace("&amp;","&");
 			}
-			Shortcut tempShortcut = Shortcut.None;
-			poMenuItem tempMenuItem = new poMenuItem(tempText, new EventHandler(this.SelectMenuItem), tempShortcut);
-			tempMenuItem.Name = tempName;
+			poMenuItem tempMenuItem = new poMenuItem(strText, new EventHandler(this.SelectMenuItem), Shortcut.None);
+			tempMenuItem.Name = strName;
 			return tempMenuItem;
 		}
 		public void SelectMenuItem(object sender, EventArgs e)
@@ -689,8 +684,7 @@ namespace poprtpnl
 			if (typeof(poMenuItem).IsInstanceOfType(sender)) 
 			{
 				poMenuItem menu = (poMenuItem) sender;
-				string tag = menu.Name;
-				SelectMenuItemByMenuName(tag);
+				SelectMenuItemByMenuName(menu.Name);
 			}			
 		}
 		public void SelectMenuItemByMenuName (string menuName)
@@ -1043,12 +1037,10 @@ namespace poprtpnl
 				RubberBandButtonOptions rbOptions = new RubberBandButtonOptions();
 				rbOptions.Enabled = true;
 				rbOptions.FrameStyle = FrameStyle.Dashed;
-				MouseButtons button = MouseButtons.Left;
-				m_rubberband[button] = rbOptions;
+				m_rubberband[MouseButtons.Left] = rbOptions;
 				//
 				// Confine tracking to the picture box.
-				Rectangle rect =  picMain.ClientRectangle;
-				m_rubberband.ClipRectangle = rect;
+				m_rubberband.ClipRectangle = picMain.ClientRectangle;
 				m_rubberband.Owner = this.picMain;
 				m_rubberband.OwnerDraw = true;
 				//
@@ -1208,8 +1200,7 @@ namespace poprtpnl
 			int pWidth = System.Convert.ToInt32(rubberbandRect.Width  / this.picMain.XZoomFactor);
 			int pTop = System.Convert.ToInt32(rubberbandRect.Top  / this.picMain.YZoomFactor);
 			int pHeight = System.Convert.ToInt32(rubberbandRect.Height  / this.picMain.YZoomFactor);
-			Rectangle imageRect = new Rectangle(pLeft,pTop,pWidth,pHeight);
-			return imageRect;
+			return new Rectangle(pLeft,pTop,pWidth,pHeight);
 		}
 		/// <summary>
 		/// The inverse of convertToImageRectangle. Rounding in each direction can move an edge by
@@ -1221,8 +1212,7 @@ namespace poprtpnl
 			int pWidth = System.Convert.ToInt32(imageRect.Width  * this.picMain.XZoomFactor);
 			int pTop = System.Convert.ToInt32(imageRect.Top  * this.picMain.YZoomFactor);
 			int pHeight = System.Convert.ToInt32(imageRect.Height  * this.picMain.YZoomFactor);
-			Rectangle rubberbandRect = new Rectangle(pLeft,pTop,pWidth,pHeight);
-			return rubberbandRect;
+			return new Rectangle(pLeft,pTop,pWidth,pHeight);
 		}
 
 		private LEAD.Drawing.Image getRubberbandImage(LEAD.Drawing.Image srcImage, Rectangle rect, LEAD.Drawing.Image bgImage)
