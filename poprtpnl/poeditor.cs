@@ -1272,33 +1272,33 @@ namespace poprtpnl
 				// The solid white pass followed by the gray dashed pass draws a two-tone outline
 				// that shows on both light and dark pixels.
 				int	zoomedPenWidth = 1;
-				Pen whitePen = new Pen(Color.White,zoomedPenWidth);
-				whitePen.DashStyle = System.Drawing.Drawing2D.DashStyle.Solid;
+				Pen pen = new Pen(Color.White,zoomedPenWidth);
+				pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Solid;
 				
 				Rectangle rect = convertToRubberbandRectangle(this.m_rectSelection);
 
 				if(m_RubberbandFormat == RubberbandFormat.RectangleFormat)
 				{
-					g.DrawRectangle(whitePen, rect);
+					g.DrawRectangle(pen, rect);
 				}
 				else
 				{
-					g.DrawEllipse(whitePen, rect);
+					g.DrawEllipse(pen, rect);
 				}
 
-				whitePen.Dispose();
-				whitePen = new Pen(Color.Gray,zoomedPenWidth);
-				whitePen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
+				pen.Dispose();
+				pen = new Pen(Color.Gray,zoomedPenWidth);
+				pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
 				if(m_RubberbandFormat == RubberbandFormat.RectangleFormat)
 				{
-					g.DrawRectangle(whitePen, rect);
+					g.DrawRectangle(pen, rect);
 				}
 				else
 				{
-					g.DrawEllipse(whitePen, rect);
+					g.DrawEllipse(pen, rect);
 				}
 
-				whitePen.Dispose();
+				pen.Dispose();
 
 			}
 			catch(Exception ex)
