@@ -771,8 +771,8 @@ namespace poprtpnl
                 }
                 if (data.GetDataPresent(DataFormats.Text))
                 {
-                    String strStrings = (String)data.GetData(DataFormats.Text);
-                    loadImage(strStrings);
+                    String strImagePath = (String)data.GetData(DataFormats.Text);
+                    loadImage(strImagePath);
                 }
             }
             catch (System.Exception excep)
