@@ -457,15 +457,15 @@ namespace poprtpnl
 		private string getFileNameExt(string strFileName)
 		{
 			int intStartPos;
-			string strFileNameNoExt = strFileName;
-			intStartPos = strFileNameNoExt.IndexOf(".");
+			string strFileExt = strFileName;
+			intStartPos = strFileExt.IndexOf(".");
 			while (intStartPos >= 0)
 			{
-				strFileNameNoExt = strFileNameNoExt.Substring(intStartPos + 1);
-				intStartPos = strFileNameNoExt.IndexOf(".");
+				strFileExt = strFileExt.Substring(intStartPos + 1);
+				intStartPos = strFileExt.IndexOf(".");
 			}
 
-			return strFileNameNoExt;
+			return strFileExt;
 		}
 
 		/// <summary>
