@@ -1,7 +1,5 @@
 namespace poprtpnl
 {
-    using System.Runtime.CompilerServices;
-
     /// <summary>
     /// Explicit values 0 and 1 fix each shape's underlying integer.
     /// </summary>
