@@ -328,8 +328,7 @@ namespace poprtpnl
 				if (m_backgroundImage != null)	frameSelected.loadFrameImage(true);
 				else							frameSelected.loadFrameImage(false);
 
-				Bitmap frameSelectedBitmap = frameSelected.m_bitmap;
-				frameSelectedView.m_Bitmap = frameSelectedBitmap;
+				frameSelectedView.m_Bitmap = frameSelected.m_bitmap;
 				frameSelectedView.m_Text = "";
 			
 				// A width of zero counts as unset and falls back to 15; setting the combo text
@@ -498,8 +497,7 @@ namespace poprtpnl
 				frameSelected.m_strFrameStyle			= m_frameCol.Item(intItemIndex).m_strFrameStyle;
 				frameSelected.BackgroundImage			= m_backgroundImage;
 				frameSelected.loadFrameImage(true);
-				Bitmap frameSelectedBitmap = frameSelected.m_bitmap;
-				frameSelectedView.m_Bitmap = frameSelectedBitmap;
+				frameSelectedView.m_Bitmap = frameSelected.m_bitmap;
 				frameSelectedView.m_Text = "";
 				frameSelectedView.Refresh();
 			}
@@ -540,8 +538,7 @@ namespace poprtpnl
 				frameSelected.m_intFrameWidth	= Convert.ToInt32(cboFrameWidth.Text); 
 				frameSelected.BackgroundImage	= m_backgroundImage;
 				frameSelected.loadFrameImage(true);
-				Bitmap frameSelectedBitmap = frameSelected.m_bitmap;
-				frameSelectedView.m_Bitmap = frameSelectedBitmap;
+				frameSelectedView.m_Bitmap = frameSelected.m_bitmap;
 				frameSelectedView.Refresh();
 			}
 			catch(Exception ex)

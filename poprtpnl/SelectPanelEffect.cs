@@ -453,9 +453,7 @@ namespace poprtpnl
 
 
 				panelEffectSelected.loadPanelEffectImage();
-				Bitmap bmpTemp  = panelEffectSelected.m_bitmap;
-				
-				panelEffectSelectedView.m_Bitmap = bmpTemp ;
+				panelEffectSelectedView.m_Bitmap = panelEffectSelected.m_bitmap;
 				panelEffectSelectedView.m_Text ="";
 				panelEffectSelectedView.Refresh();
 				
