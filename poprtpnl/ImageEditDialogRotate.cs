@@ -465,8 +465,7 @@ namespace poprtpnl
 			if (imgBefore.Width > imgBefore.Height) ScaleSize = new Size(m_MaxImageSize, 0);
 			else ScaleSize = new Size(0, m_MaxImageSize);
 
-			LEAD.Drawing.Imaging.ImageProcessing.ImageProcessing.ResizeConstants dwInterpolation = new LEAD.Drawing.Imaging.ImageProcessing.ImageProcessing.ResizeConstants();
-			dwInterpolation = LEAD.Drawing.Imaging.ImageProcessing.ImageProcessing.ResizeConstants.Normal;
+			LEAD.Drawing.Imaging.ImageProcessing.ImageProcessing.ResizeConstants dwInterpolation = LEAD.Drawing.Imaging.ImageProcessing.ImageProcessing.ResizeConstants.Normal;
 			imageProcessing.Size(imgBefore, ScaleSize, dwInterpolation);
 
 			// The "after" preview gets its own copy so rotating it leaves the scaled "before"
@@ -559,22 +558,17 @@ namespace poprtpnl
 					leadAfter.LEADImage = imgAfter;
 					leadAfter.Height = m_MaxImageSize;
 					leadAfter.Width = m_MaxImageSize;
-				
-					// Arrange scale
-					float scale = (float)imgBefore.Width / (float)imgOriginal.Width;
 				}
 				else imgAfter = imgOriginal;
 
-				int intAngle = m_intRotateAngle;
 				LEAD.Drawing.Imaging.ImageProcessing.ImageProcessing.RotateConstants dwFlags;
 				// AllWhenRotated lets the canvas grow to hold the rotated image; None keeps the
 				// original size and clips the corners.
 				if (m_bRotateResize) dwFlags = LEAD.Drawing.Imaging.ImageProcessing.ImageProcessing.RotateConstants.AllWhenRotated;
 				else dwFlags = LEAD.Drawing.Imaging.ImageProcessing.ImageProcessing.RotateConstants.None;
-				Color clrRotationColor = m_RotateColor;
 				// The angle is passed in hundredths of a degree, so 45 becomes 4500 and -90
 				// becomes -9000.
-				imageProcessing.Rotate(imgAfter, intAngle*100, dwFlags, clrRotationColor); // angle*FixedPointFactor=angle*100
+				imageProcessing.Rotate(imgAfter, m_intRotateAngle*100, dwFlags, m_RotateColor); // angle*FixedPointFactor=angle*100
 
 				// With "Resize Canvas to Fit" on, the rotated image can be larger than the panel,
 				// so the box is resized and re-centred after every rotation.
