@@ -500,8 +500,6 @@ namespace poprtpnl
 				else if(m_strEffectType == "AddNoise")
 				{
 					LEAD.Drawing.Imaging.ImageProcessing.ImageProcessing.ChannelConstants e = LEAD.Drawing.Imaging.ImageProcessing.ImageProcessing.ChannelConstants.All;
-					string strType = cboChangeType.Text;
-					e = LEAD.Drawing.Imaging.ImageProcessing.ImageProcessing.ChannelConstants.All;
 
 					imageProcessing.AddNoise(imgAfter, effectValue, e);
 				}
