@@ -489,9 +489,7 @@ namespace poprtpnl
 		{
 			// Maps the slider range -100..100 onto 100..300. The designer default of -100 gives
 			// 100, which matches the initial m_intGamma.
-			int intTemp = tbrGamma.Value + 200;
-
-			txtGamma.Text = intTemp.ToString();
+			txtGamma.Text = (tbrGamma.Value + 200).ToString();
 			m_intGamma = int.Parse(txtGamma.Text);
 			changeEffect(false);
 		}
