@@ -650,13 +650,12 @@ namespace poprtpnl
 			// leftBuffer is used as the x offset. With a 22-pixel button the strip is 22 - 6 = 16
 			// wide and 3 high at (3,16), below the button image.
 			int leftBuffer = 3;
-			int topBuffer = leftBuffer;
 			int top = 16;
 			int height = 3;
 			int width = btnFontColor.Size.Width - 2 * leftBuffer;
 
             SolidBrush brush = new SolidBrush(m_FontColor);
-			e.Graphics.FillRectangle(brush, topBuffer, top, width, height);
+			e.Graphics.FillRectangle(brush, leftBuffer, top, width, height);
 			brush.Dispose();
 		}
 
@@ -709,13 +708,12 @@ namespace poprtpnl
 		private void btnBgColor_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
 		{
 			int leftBuffer = 3;
-			int topBuffer = leftBuffer;
 			int top = 16;
 			int height = 3;
 			int width = btnFontColor.Size.Width - 2 * leftBuffer;
 
 			SolidBrush brush = new SolidBrush(m_BgColor);
-			e.Graphics.FillRectangle(brush, topBuffer, top, width, height);
+			e.Graphics.FillRectangle(brush, leftBuffer, top, width, height);
 			brush.Dispose();
 		}
 
