@@ -381,8 +381,8 @@ namespace poprtpnl
 			{
 				// Three columns and rows with margins on both sides. The width is 3 * (124 + 10) +
 				// 10 = 412, and the height is 3 * (104 + 10) + 10 = 352.
-				pnlList.Width = 3 * (LISTITEMWIDTH + LISTITEMMARGIN) + LISTITEMMARGIN; 
-				pnlList.Height = 3 * (LISTITEMHEIGHT + LISTITEMMARGIN) +LISTITEMMARGIN;
+				pnlList.Width = LISTITEMCOUNTPERROW * (LISTITEMWIDTH + LISTITEMMARGIN) + LISTITEMMARGIN; 
+				pnlList.Height = LISTITEMCOUNTPERCOL * (LISTITEMHEIGHT + LISTITEMMARGIN) +LISTITEMMARGIN;
 				
 				pnlListFooter.Left = pnlList.Left;
 				pnlListFooter.Top = pnlList.Top+pnlList.Height;
