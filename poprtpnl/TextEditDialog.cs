@@ -20,7 +20,7 @@ namespace poprtpnl
 		poErrLog					m_poErrLog = new poErrLog();
 		public int					m_FontSize;
 		public string				m_FontName;
-		public FontStyle			m_FontStyle = (FontStyle)0;
+		public FontStyle			m_FontStyle = FontStyle.Regular;
 		public string				m_strText;
 		public HorizontalAlignment	m_TextAlign = HorizontalAlignment.Left;
 		public Color				m_FontColor = Color.Black;
@@ -438,7 +438,7 @@ namespace poprtpnl
 
 			// The style is rebuilt from the three check boxes each time, so unchecking one drops
 			// its flag.
-			this.m_FontStyle = (FontStyle)0;
+			this.m_FontStyle = FontStyle.Regular;
 			if(this.chkBold.Checked)
 			{
 				m_FontStyle |= FontStyle.Bold;
