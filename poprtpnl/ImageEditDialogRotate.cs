@@ -613,21 +613,21 @@ namespace poprtpnl
 
 		private void btnRotateColor_Click(object sender, System.EventArgs e)
 		{
-			ColorDialog closeDialog = new ColorDialog();
-			closeDialog.AllowFullOpen = true;
-			closeDialog.AnyColor = true;
-			closeDialog.SolidColorOnly = false;
+			ColorDialog colorDialog = new ColorDialog();
+			colorDialog.AllowFullOpen = true;
+			colorDialog.AnyColor = true;
+			colorDialog.SolidColorOnly = false;
 
-			if (closeDialog.ShowDialog() == DialogResult.OK)
+			if (colorDialog.ShowDialog() == DialogResult.OK)
 			{
-				m_RotateColor = closeDialog.Color;
+				m_RotateColor = colorDialog.Color;
 				// Repaints the button at once so its swatch shows the new colour before the
 				// preview is rebuilt.
 				btnRotateColor.Refresh();
 
 				changeEffect(false);
 			}
-			closeDialog.Dispose();
+			colorDialog.Dispose();
 		}
 
 		private void drawButtonColor(System.Drawing.Graphics g, System.Windows.Forms.Button button, Color color) 
