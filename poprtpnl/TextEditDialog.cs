@@ -722,14 +722,14 @@ namespace poprtpnl
 			int bufferPixels = 4;
 			int top = bufferPixels;
 			int left = bufferPixels;
-			int pen = 2;
+			int penWidth = 2;
 			// For a 22x22 button this gives a 14x14 square at (4,4), outlined with a 2-pixel pen
 			// in the border colour.
 			int height = btnBorderColor.Height - 2 * bufferPixels;
 			int width = btnBorderColor.Width - 2 * bufferPixels;
 
             Pen drawPen = new Pen(m_BorderColor);
-			drawPen.Width = pen;
+			drawPen.Width = penWidth;
 			e.Graphics.DrawRectangle(drawPen, left, top, width, height);
 			drawPen.Dispose();
 		}
