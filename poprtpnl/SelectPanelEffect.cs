@@ -269,7 +269,7 @@ namespace poprtpnl
 			string strProcedureName = "SelectPanelEffect!initPanelEffectCol";
 			try
 			{
-				string strTempPath = System.Windows.Forms.Application.StartupPath + "\\paneleffects.xml";
+				string strFileName = System.Windows.Forms.Application.StartupPath + "\\paneleffects.xml";
 
 				m_PanelEffectCol.m_intWidth = LISTITEMWIDTH;
 				m_PanelEffectCol.m_intHeight = LISTITEMHEIGHT;
@@ -283,7 +283,7 @@ namespace poprtpnl
 				
 				// If the file cannot be read, the exception is logged and the collection stays
 				// empty, so later steps show nothing.
-				m_PanelEffectCol.loadPanelEffectTemplateFromXMLFile (strTempPath);
+				m_PanelEffectCol.loadPanelEffectTemplateFromXMLFile (strFileName);
 				
 				m_intCurrentIndexBegin = 0;
 				
