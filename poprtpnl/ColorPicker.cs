@@ -95,7 +95,7 @@ namespace poprtpnl
 				// Maps index to row so two swatches share each row: i=0 gives -0.49 and row 0, i=1
 				// gives 0.01 and row 0, i=2 gives 0.51 and row 1, i=3 gives 1.01 and row 1.
 				iRow = Convert.ToInt32(Convert.ToSingle(i) / 2.0 - 0.49 );
-				iCol = Convert.ToInt32(i % 2);
+				iCol = i % 2;
 
                 if (i < colors.Length)
                 {
