@@ -639,7 +639,7 @@ namespace poprtpnl
 			// Subtracting the padding on both sides plus 2 pixels keeps the swatch and its 1-pixel
 			// gray border inside the button's own edges.
 			int height = button.Size.Height - 2*intPadding - 2;            
-			int width  = button.Size.Width  - 2*intPadding - 2;;                
+			int width  = button.Size.Width  - 2*intPadding - 2;                
 
 			System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(color);
 			g.FillRectangle(brush, left, top, width, height);
